@@ -1,0 +1,11 @@
+namespace BackupInfoParse
+{
+  /// <summary>
+  /// Whether a backup was started by the user or automatically.
+  /// </summary>
+  public enum BackupMode
+  {
+    Manual,
+    Auto,
+  }
+}

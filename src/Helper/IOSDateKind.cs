@@ -1,0 +1,12 @@
+namespace BackupInfoParse.Helper
+{
+  /// <summary>
+  /// Values follow member order from 0, Anniversary first.
+  /// </summary>
+  public enum IOSDateKind
+  {
+    Anniversary,
+    Other,
+    Custom,
+  }
+}

@@ -1,0 +1,9 @@
+using PriviZo.PDI.rfc2426;
+
+namespace BackupInfoParse.Helper
+{
+    public abstract class VcardConverter
+    {
+        public abstract IContactPerson BuildContactFromvCard(vCardEx card);
+    }
+}
