@@ -244,8 +244,17 @@ namespace BackupInfoParse
             }
             #endregion
         }
+        /// <summary>
+        /// Copies the whole applicationrecord folder into ApplicationData; backup.dat lists no
+        /// category for it, so no .dat is written.
+        /// </summary>
         private static void CreateApplicationData(string sourceDirectoryPath, string destDirectoryPath, BackupRestoreInfo info, BackupRestoreItem backupitem)
         {
+            DirectoryInfo recordDirectory = new DirectoryInfo(Path.Combine(sourceDirectoryPath, "applicationrecord"));
+            if (recordDirectory.Exists)
+            {
+                CopyDirectory(recordDirectory, Path.Combine(destDirectoryPath, "ApplicationData"));
+            }
         }
         /// <summary>
         /// Books are copied to targetDirectoryPath, while AbeEbook.dat is written to

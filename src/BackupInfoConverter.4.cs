@@ -198,10 +198,9 @@ namespace BackupInfoParse
 
             foreach (FileInfoModel model in fileItems)
             {
-                // Takes everything before the last backslash as the parent folder, which relies on
-                // Path.Combine having joined CopyPath with '\'. For example,
-                // "D:\out\Music\<guid>\a.mp3" gives "D:\out\Music\<guid>".
-                string folderPath = model.CopyPath.Substring(0, (model.CopyPath.LastIndexOf(@"\")));
+                // The parent folder of the copy, whichever separator Path.Combine joined CopyPath
+                // with. For example, "D:\out\Music\<guid>\a.mp3" gives "D:\out\Music\<guid>".
+                string folderPath = Path.GetDirectoryName(model.CopyPath);
                 if (!Directory.Exists(folderPath))
                     Directory.CreateDirectory(folderPath);
                 
@@ -446,10 +445,10 @@ namespace BackupInfoParse
 
             foreach (FileInfoModel model in fileItems)
             {
-                // The parent folder is derived from the last backslash in the same way as for
-                // music. This creates Ring\<guid>\<folder> in one call, because CreateDirectory
-                // also builds missing intermediate folders.
-                string folderPath = model.CopyPath.Substring(0, (model.CopyPath.LastIndexOf(@"\")));
+                // The parent folder is derived in the same way as for music. This creates
+                // Ring\<guid>\<folder> in one call, because CreateDirectory also builds missing
+                // intermediate folders.
+                string folderPath = Path.GetDirectoryName(model.CopyPath);
                 if (!Directory.Exists(folderPath))
                     Directory.CreateDirectory(folderPath);
 

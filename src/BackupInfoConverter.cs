@@ -1,13 +1,23 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using PriviZo.LCComm.Utils.NerusLog;
 
 namespace BackupInfoParse
 {
     public partial class BackupInfoConverter
     {
+        public static string destDirectoryPath = string.Empty;
+        static string sourceDirectoryPath = string.Empty;
+        // Counts, by category code, the files an export left out; CreateGeneralInfo subtracts
+        // them from the module's count.
+        static Dictionary<int, int> modelAdjustCount = new Dictionary<int, int>();
+        // System files that sit beside media and are no media themselves.
+        static string[] filterFileExtension = new string[] { ".db", ".ini", ".tmp" };
+
         /// <summary>
         /// 开始转换备份信息文件
         /// </summary>

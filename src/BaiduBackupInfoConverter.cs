@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using ndPDI;
+using PriviZo.LCComm.Utils.NerusLog;
 using System.Text;
 using BackupInfoParse;
 using BackupInfoParse.Helper;
@@ -732,7 +732,7 @@ namespace BackupInfoParse
             foreach (KeyValuePair<BackupRestoreModule, int> keyValueItem in _dicModuleBackupCount)
             {
                 if (keyValueItem.Key == BackupRestoreModule.AddressBook
-                    || keyValueItem.Key == BackupRestoreModule.OriginalBackup
+                    || keyValueItem.Key == BackupRestoreModule.Application
                     || keyValueItem.Key == BackupRestoreModule.CallHistory
                     || keyValueItem.Key == BackupRestoreModule.Media
                     || keyValueItem.Key == BackupRestoreModule.Photo
@@ -774,7 +774,7 @@ namespace BackupInfoParse
                         data_4.InnerText = "11";
                     }
 
-                    else if (keyValueItem.Key == BackupRestoreModule.OriginalBackup)
+                    else if (keyValueItem.Key == BackupRestoreModule.Application)
                     {
 
                         data_4.InnerText = "31";
@@ -3152,7 +3152,7 @@ namespace BackupInfoParse
         /// </summary>
         /// <param name="sourceDirectoryPath"></param>
         /// <param name="destDirectoryPath"></param>
-        static void CreateSMS(string sourceDirectoryPath, string destDirectoryPath, List<SmsInfo> _listSmsInfo)
+        internal static void CreateSMS(string sourceDirectoryPath, string destDirectoryPath, List<SmsInfo> _listSmsInfo)
         {
             if (_listSmsInfo.Count > 0)
             {
@@ -3818,7 +3818,7 @@ namespace BackupInfoParse
         /// <param name="destDirectoryPath"></param>
         /// <param name="targetDirectoryPath"></param>
         /// <param name="_dicBuckets"></param>
-        static void CreatePhoto(string sourceDirectoryPath, string destDirectoryPath, string targetDirectoryPath, Dictionary<string, Bucket> _dicBuckets)
+        internal static void CreatePhoto(string sourceDirectoryPath, string destDirectoryPath, string targetDirectoryPath, Dictionary<string, Bucket> _dicBuckets)
         {
             string destPhotoPath = Path.Combine(destDirectoryPath, "picture");
             targetDirectoryPath = Path.Combine(targetDirectoryPath, "picture");
@@ -4362,32 +4362,7 @@ namespace BackupInfoParse
             }
         }
 
-        class PackageInfo
-        {
-            string name = string.Empty;
-            string path = string.Empty;
-            string version = string.Empty;
-
-            public PackageInfo(){ }
-
-            public String Name
-            {
-                get { return name; }
-                set { name = value; }
-            }
-            public String Path
-            {
-                get { return path; }
-                set { path = value; }
-            }
-            public String Version
-            {
-                get { return version; }
-                set { version = value; }
-            }
-        }
-
-        class Bucket
+        internal class Bucket
         {
             string name;
             string path;
@@ -4409,7 +4384,7 @@ namespace BackupInfoParse
                 get { return photos; }
             }
         }
-        class Photo
+        internal class Photo
         {
             string devicePath;
             string localPath;

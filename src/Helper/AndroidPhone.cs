@@ -29,7 +29,7 @@ namespace BackupInfoParse.Helper
         {
             get 
             {
-                if(Type == AndroidPhoneTypes.Custom && !string.IsNullOrEmpty(this.Label))
+                if(Type == AndroidPhoneTypes.CustomTel && !string.IsNullOrEmpty(this.Label))
                 {
                     return Label;
                 }

@@ -190,7 +190,7 @@ namespace BackupInfoParse.Helper
             {
                 if (cardTool.NickNames != null && cardTool.NickNames.Count > 0)
                 {
-                    foreach (NickName nickName in cardTool.NickNames)
+                    foreach (PriviZo.PDI.rfc2426.NickName nickName in cardTool.NickNames)
                     {
                         if (!string.IsNullOrEmpty(contact.Note.Note))
                         {
@@ -298,7 +298,7 @@ namespace BackupInfoParse.Helper
             {
                 if (cardTool.PhoneNumbers != null && cardTool.PhoneNumbers.Count > 0)
                 {
-                    foreach (PhoneNumber phoneNumber in cardTool.PhoneNumbers)
+                    foreach (PriviZo.PDI.rfc2426.PhoneNumber phoneNumber in cardTool.PhoneNumbers)
                     {
                         label = string.Empty;
                         AndroidPhone phone = new AndroidPhone();

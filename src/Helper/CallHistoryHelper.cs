@@ -43,7 +43,7 @@ namespace BackupInfoParse.Helper
             return callhistoryList;
         }
 
-        private static T Deserialize<T>(string file)
+        internal static T Deserialize<T>(string file)
         {
             T obj = default(T);
 
