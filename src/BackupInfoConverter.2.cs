@@ -388,8 +388,10 @@ namespace BackupInfoParse
                             phototitle=@"{"+Guid.NewGuid()+@"}.jpg";
                             // The image is written to disk while the XML is still being built. A
                             // failure here throws out of the method before contact.dat is written,
-                            // and any photos saved so far stay on disk.
-                            p.Photo.Data.Save(Path.Combine(photofilepath,phototitle));
+                            // and any photos saved so far stay on disk. GDI+ opens the file itself,
+                            // so it gets the full path, in which Mono's MONO_IOMAP has already
+                            // turned backslashes into separators.
+                            p.Photo.Data.Save(Path.GetFullPath(Path.Combine(photofilepath,phototitle)));
                         }
 
                         tl1.Value = GetUTF8StringLength(phototitle);

@@ -27,7 +27,8 @@ namespace BackupInfoParse
             {
                 try
                 {
-
+                    // The counts are kept per conversion: a second Convert starts from none.
+                    dicModuleBackupCount.Clear();
                     string jsonContext = File.ReadAllText(filePath);
                     JObject jsonObj = JObject.Parse(jsonContext);
 

@@ -102,7 +102,7 @@ namespace BackupInfoParse.Helper
                 }
                 return type == typeof(object) || type == typeof(string) || type == typeof(decimal)
                     || type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan)
-                    || type == typeof(Guid) || type == typeof(DBNull)
+                    || type == typeof(Guid) || type == typeof(DBNull) || type == typeof(Version)
                     || type == typeof(BitArray) || type == typeof(ArrayList) || type == typeof(Hashtable)
                     || type == typeof(DataTable) || type == typeof(PropertyCollection)
                     || type.FullName == "System.UnitySerializationHolder";
