@@ -292,7 +292,8 @@ namespace PriviZo.PDI.rfc2426
                         card.CustomRingtone = line.Text();
                         break;
                     case "X-STARRED":
-                        card.Starred = line.Text().Trim() == "1" || line.Text().Trim().ToLowerInvariant() == "true";
+                        string starred = line.Text().Trim();
+                        card.Starred = starred == "1" || starred.Equals("true", StringComparison.OrdinalIgnoreCase);
                         break;
                     default:
                         string service = line.Name == "IMPP" ? Service(line.Service) : line.Name.StartsWith("X-") ? Service(line.Name.Substring(2)) : null;
