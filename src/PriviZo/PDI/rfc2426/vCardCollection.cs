@@ -191,12 +191,12 @@ namespace PriviZo.PDI.rfc2426
                         }
                         break;
                     case "ORG":
-                        parts = line.Components(2);
+                        parts = line.Components(0);
                         if (card.Organization == null)
                         {
-                            card.Organization = string.Join(";", line.Components(0));
+                            card.Organization = string.Join(";", parts);
                         }
-                        card.Organizations.Add(new OrganizationEx { Title = parts[0], Location = parts[1], Label = Unwrap(label) ?? (line.Types.Count > 0 ? line.Types[0] : null) });
+                        card.Organizations.Add(new OrganizationEx { Title = parts[0], Location = parts.Length > 1 ? parts[1] : string.Empty, Label = Unwrap(label) ?? (line.Types.Count > 0 ? line.Types[0] : null) });
                         break;
                     case "TITLE":
                         card.Department = card.Department ?? line.Text();
