@@ -1472,41 +1472,44 @@ namespace BackupInfoParse
                                 tdata1 = document.CreateElement("data");
                                 tl1 = document.CreateAttribute("length");
 
-                                // The service kind is switched on, but every case only breaks, so
-                                // the service kind has no effect on what is written.
+                                // Both platforms share one code table for the service: custom 0,
+                                // AIM 1, Windows Live 2, Yahoo 3, Skype 4, QQ 5, Google Talk 6,
+                                // ICQ 7, Jabber 8, Fetion 9, MSN 10. iOS services without such a
+                                // code (Facebook, Gadu-Gadu) are written as custom.
+                                var tint=-1;
                                 if(s is AndroidIM){
                                     switch((s as AndroidIM).Type){
-                                        case AndroidIMType.Custom:break;
-                                        case AndroidIMType.AIM:break;
-                                        case AndroidIMType.WindowsLive:break;
-                                        case AndroidIMType.Yahoo:break;
-                                        case AndroidIMType.Skype:break;
-                                        case AndroidIMType.QQ:break;
-                                        case AndroidIMType.GooleTalk:break;
-                                        case AndroidIMType.ICQ:break;
-                                        case AndroidIMType.Jabber:break;
-                                        case AndroidIMType.Fetion:break;
-                                        case AndroidIMType.MSN:break;
+                                        case AndroidIMType.Custom:tint=0;break;
+                                        case AndroidIMType.AIM:tint=1;break;
+                                        case AndroidIMType.WindowsLive:tint=2;break;
+                                        case AndroidIMType.Yahoo:tint=3;break;
+                                        case AndroidIMType.Skype:tint=4;break;
+                                        case AndroidIMType.QQ:tint=5;break;
+                                        case AndroidIMType.GooleTalk:tint=6;break;
+                                        case AndroidIMType.ICQ:tint=7;break;
+                                        case AndroidIMType.Jabber:tint=8;break;
+                                        case AndroidIMType.Fetion:tint=9;break;
+                                        case AndroidIMType.MSN:tint=10;break;
                                     }
                                 }else{
                                     switch((s as IOSIM).IMServiceKind){
-                                        case IOSIMServiceKind.AIM:break;
-                                        case IOSIMServiceKind.GoogleTalk:break;
-                                        case IOSIMServiceKind.Yahoo:break;
-                                        case IOSIMServiceKind.MSN:break;
-                                        case IOSIMServiceKind.ICQ:break;
-                                        case IOSIMServiceKind.Jabber:break;
-                                        case IOSIMServiceKind.Skype:break;
-                                        case IOSIMServiceKind.QQ:break;
-                                        case IOSIMServiceKind.Facebook:break;
-                                        case IOSIMServiceKind.GaduGadu:break;
-                                        case IOSIMServiceKind.Custom:break;
+                                        case IOSIMServiceKind.AIM:tint=1;break;
+                                        case IOSIMServiceKind.GoogleTalk:tint=6;break;
+                                        case IOSIMServiceKind.Yahoo:tint=3;break;
+                                        case IOSIMServiceKind.MSN:tint=10;break;
+                                        case IOSIMServiceKind.ICQ:tint=7;break;
+                                        case IOSIMServiceKind.Jabber:tint=8;break;
+                                        case IOSIMServiceKind.Skype:tint=4;break;
+                                        case IOSIMServiceKind.QQ:tint=5;break;
+                                        case IOSIMServiceKind.Facebook:tint=0;break;
+                                        case IOSIMServiceKind.GaduGadu:tint=0;break;
+                                        case IOSIMServiceKind.Custom:tint=0;break;
                                     }
                                 }
 
                                 tl1.Value = "4";
                                 tdata1.Attributes.Append(tl1);
-                                tdata1.InnerText = type.ToString();
+                                tdata1.InnerText = tint.ToString();
                                 titem1.AppendChild(tdata1);
 
                                 uitems.AppendChild(titem1);

@@ -334,8 +334,8 @@ namespace BackupInfoParse
                 Dictionary<string, object> bookList = new Dictionary<string, object>();
 
                 // Each pattern is scanned on its own across all sub-folders. The key is the full
-                // path, so a file matched by two patterns would be added twice, and Dictionary.Add
-                // throws on a duplicate key.
+                // path, so a file matched by two patterns (on Windows "*.doc" also matches .docx)
+                // is listed once.
                 string[] patterns = new string[] { "*.txt", "*.umd","*.ndz","*.ndb","*.zip","*.rar","*.epub","*.chm","*.jpg","*.gif","*.bmp","*.png","*.cbz","*.cbr","*.ndl", "*.pdf", "*.xls", "*.ppt", "*.doc", "*.xlsx", "*.pptx", "*.docx" }; 
                 foreach (DirectoryInfo readerDir in readerDirInfos)
                 {
@@ -355,7 +355,7 @@ namespace BackupInfoParse
                                     // code casts to exactly these types.
                                     object[] m = new object[] { file.Name, file.Length };
                                     object bookInformation = (object)m;
-                                    bookList.Add(file.FullName, bookInformation);
+                                    bookList[file.FullName] = bookInformation;
                                 }
                             }
                         }

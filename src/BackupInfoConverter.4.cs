@@ -160,9 +160,8 @@ namespace BackupInfoParse
 
                 XmlElement fileSizeData = doc.CreateElement("data");
                 XmlAttribute fileSizeAttr1 = doc.CreateAttribute("length");
-                // The length here is the number of decimal digits in the size, not the size
-                // itself. For example, a 1048576-byte file gives text "1048576" and length "7".
-                fileSizeAttr1.Value = tmpInfo.Length.ToString().Length.ToString();
+                // INT64 fields declare 8 bytes, whatever number of digits the size has.
+                fileSizeAttr1.Value = "8";
                 fileSizeData.Attributes.Append(fileSizeAttr1);
                 fileSizeData.InnerText = tmpInfo.Length.ToString();
                 fileSize.AppendChild(fileSizeData);
@@ -191,10 +190,12 @@ namespace BackupInfoParse
             // UTF8Encoding(false) writes UTF-8 without a byte order mark, so the file starts
             // directly with the XML declaration.
             settings.Encoding = new UTF8Encoding(false);
-            // The descriptor is written before any file is copied. A copy that fails later still
-            // leaves music.dat listing that file.
-            XmlWriter writer = XmlWriter.Create(Path.Combine(destDirectoryPath, @"music.dat"), settings);
-            doc.Save(writer);
+            // The descriptor is written before any file is copied. A copy that fails later fails
+            // the conversion.
+            using (XmlWriter writer = XmlWriter.Create(Path.Combine(destDirectoryPath, @"music.dat"), settings))
+            {
+                doc.Save(writer);
+            }
 
             foreach (FileInfoModel model in fileItems)
             {
@@ -413,10 +414,8 @@ namespace BackupInfoParse
                         itemfileTitle.AppendChild(fileTitleIndexType);
                         XmlElement fileTitleData = doc.CreateElement("data");
                         XmlAttribute fileTitleAttr1 = doc.CreateAttribute("length");
-                        // The title is the file name without extension, and its length is the .NET
-                        // character count. Unlike the path length, it is not computed through
-                        // GetUTF8StringLength.
-                        fileTitleAttr1.Value = Path.GetFileNameWithoutExtension(basicRestorePath).Length.ToString();
+                        // The title is the file name without extension, with its UTF-8 length.
+                        fileTitleAttr1.Value = GetUTF8StringLength(Path.GetFileNameWithoutExtension(basicRestorePath));
                         fileTitleData.Attributes.Append(fileTitleAttr1);
                         fileTitleData.InnerText = Path.GetFileNameWithoutExtension(basicRestorePath);
                         itemfileTitle.AppendChild(fileTitleData);
@@ -440,8 +439,10 @@ namespace BackupInfoParse
             XmlWriterSettings settingsRing = new XmlWriterSettings();
             settingsRing.Encoding = new UTF8Encoding(false);
             // This is written without a BOM, like music.dat, and before any ring file is copied.
-            XmlWriter writerRing = XmlWriter.Create(Path.Combine(destDirectoryPath, "ring.dat"), settingsRing);
-            doc.Save(writerRing);
+            using (XmlWriter writerRing = XmlWriter.Create(Path.Combine(destDirectoryPath, "ring.dat"), settingsRing))
+            {
+                doc.Save(writerRing);
+            }
 
             foreach (FileInfoModel model in fileItems)
             {

@@ -181,8 +181,8 @@ namespace BackupInfoParse
         /// <summary>
         /// Copies in 1 MiB chunks. A missing source file is ignored without error. FileMode.Create
         /// truncates an existing destination. Errors while opening either file propagate to the
-        /// caller. Errors during the copy loop are swallowed, which can leave a partial destination
-        /// file.
+        /// caller, and so do errors during the copy loop, after the partial destination file is
+        /// deleted.
         /// </summary>
         private static void FileCopyByStream(string sourceFileName, string destFileName)
         {
@@ -209,6 +209,9 @@ namespace BackupInfoParse
                         }
                         catch
                         {
+                            fileStream2.Dispose();
+                            File.Delete(destFileName);
+                            throw;
                         }
                     }
                 }

@@ -15,6 +15,7 @@ namespace BackupInfoParse.Tests
             Backups.WriteBackupInfo(folder, LibPhoneCategory.Android, BackupRestoreModule.CallHistory, BackupRestoreModule.Calendar);
             var calls = Backups.Table("calls", "phonenumber", "date", "duration", "calltype");
             calls.Rows.Add("10086", new DateTime(2015, 1, 1, 8, 0, 0), 90L, (int)CallType.IN_MISSED);
+            calls.Rows.Add("10010", new DateTime(2015, 1, 2, 8, 0, 0), 30L, DBNull.Value);
             Backups.Serialize(folder, "callhistory/callhistory.dat", calls);
 
             string tmp = Backups.ConvertBackupInfo(folder, Backups.NewFolder());
@@ -23,8 +24,9 @@ namespace BackupInfoParse.Tests
             Assert.Equal(new[] { "5.1" }, Backups.Values(Path.Combine(tmp, "backup.dat"), "6"));
             Assert.Equal(new[] { "14" }, Backups.Values(Path.Combine(tmp, "backup.dat"), "10"));
             Assert.Equal(3, Backups.Count(tmp, "14"));
-            Assert.Equal(new[] { "10086" }, Backups.Values(Path.Combine(tmp, "call.dat"), "2"));
-            Assert.Equal(new[] { "3", "90" }, new[] { Backups.Values(Path.Combine(tmp, "call.dat"), "4")[0], Backups.Values(Path.Combine(tmp, "call.dat"), "5")[0] });
+            Assert.Equal(new[] { "10086", "10010" }, Backups.Values(Path.Combine(tmp, "call.dat"), "2"));
+            Assert.Equal(new[] { "3", "0" }, Backups.Values(Path.Combine(tmp, "call.dat"), "4"));
+            Assert.Equal(new[] { "90", "30" }, Backups.Values(Path.Combine(tmp, "call.dat"), "5"));
         }
 
         [Fact]
@@ -144,6 +146,22 @@ namespace BackupInfoParse.Tests
             var rings = Backups.Values(Path.Combine(tmp, "ring.dat"), "5");
             Assert.Equal(new[] { "ring", "notification" }, rings.Select(path => File.ReadAllText(Backups.Listed(tmp, path))));
             Assert.Equal(new[] { "1", "2" }, Backups.Values(Path.Combine(tmp, "ring.dat"), "6"));
+        }
+
+        [Fact]
+        public void BooksOfReadersAndIBooksPdfsAreCopiedAndListed()
+        {
+            string folder = Backups.NewFolder();
+            Backups.WriteBackupInfo(folder, LibPhoneCategory.iOS, BackupRestoreModule.Books);
+            Backups.Write(folder, "books/PandaReader/novel.txt", "novel");
+            Backups.Write(folder, "books/iBooks/x.pdf", "pdf");
+            Backups.Write(folder, "books/iBooks/Books.plist", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><plist version=\"1.0\"><dict><key>Books</key><array><dict>"
+                + "<key>Path</key><string>x.pdf</string><key>Name</key><string>Manual</string><key>Has Artwork</key><true/><key>isSample</key><false/></dict></array></dict></plist>");
+
+            string tmp = Backups.ConvertBackupInfo(folder, Backups.NewFolder());
+
+            Assert.Equal(new[] { "/Documents/Manual.pdf", "/Documents/novel.txt" }, Backups.Values(Path.Combine(tmp, "AbeEbook.dat"), "4").OrderBy(path => path));
+            Assert.True(EBookHelper.ParseiBooks(Path.Combine(folder, "books/iBooks/Books.plist")).Single().HasArtwork);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace BackupInfoParse.Tests
                 + "item3.ADR;type=HOME;type=pref:;;1 Infinite Loop;Cupertino;CA;95014;USA\r\n"
                 + "item4.X-ABRELATEDNAMES:Jane\r\nitem4.X-ABLabel:_$!<Mother>!$_\r\n"
                 + "item5.X-ABDATE:2010-06-01\r\nitem5.X-ABLabel:_$!<Anniversary>!$_\r\n"
-                + "NOTE:Line one\\nLine two\\, with comma\r\nBDAY;value=date:1980-05-17\r\n"
+                + "NOTE:Line one\\nLine two\\, with comma\r\nBDAY;value=date:1980-05-17\r\nX-AIM:johnaim\r\n"
                 + "PHOTO;ENCODING=b;TYPE=PNG:" + photo.Substring(0, 20) + "\r\n " + photo.Substring(20) + "\r\nEND:VCARD\r\n";
         }
 
@@ -41,7 +41,7 @@ namespace BackupInfoParse.Tests
             + "N;CHARSET=UTF-8;ENCODING=QUOTED-PRINTABLE:=E5=BC=A0;=E4=B8=89;;;\r\n"
             + "FN;CHARSET=UTF-8;ENCODING=QUOTED-PRINTABLE:=E5=BC=A0=E4=B8=89\r\n"
             + "TEL;CELL:13800000001\r\nTEL;WORK;VOICE:010-1234\r\n"
-            + "EMAIL;HOME:zs@home.cn\r\nEMAIL;WORK:zs@work.cn\r\n"
+            + "EMAIL;HOME:zs@home.cn\r\nEMAIL;WORK:zs@work.cn\r\nX-JABBER:zs@jabber.cn\r\n"
             + "NOTE;CHARSET=UTF-8;ENCODING=QUOTED-PRINTABLE:=E5=A4=87=E6=B3=A8=\r\n=E4=B8=80\r\n"
             + "END:VCARD\r\n";
 
@@ -67,6 +67,8 @@ namespace BackupInfoParse.Tests
             Assert.Equal(new[] { "+1 555 0100", "555 0102", "13800000001", "010-1234" }.OrderBy(n => n), Backups.Values(contacts, "345").OrderBy(n => n));
             Assert.Equal(new[] { "john@apple.com", "john@school.edu", "zs@home.cn", "zs@work.cn" }.OrderBy(n => n), Backups.Values(contacts, "355").OrderBy(n => n));
             Assert.Contains("1 Infinite Loop", Backups.Values(contacts, "367"));
+            Assert.Equal(new[] { "1", "8" }, Backups.Values(contacts, "384").OrderBy(code => code));
+            Assert.Equal(2, Backups.Values(contacts, "303").Distinct().Count());
             Assert.Contains(Backups.Values(contacts, "304"), note => note.Contains("Line two, with comma"));
             Assert.Contains(Backups.Values(contacts, "304"), note => note.Contains("备注一"));
             string face = Backups.Values(contacts, "309").Single(name => name.Length > 0);

@@ -18,9 +18,10 @@ namespace BackupInfoParse.Helper
         /// <returns></returns>
         public override IContactPerson BuildContactFromvCard(vCardEx cardTool)
         {
-            // isVersion30 is always true and isVersion20 always false here, so every helper's
-            // isVersion20 parameter receives true and the "!isVersion20" branches inside them
-            // never run, while the birthday branch below always does.
+            // isVersion30 is always true and isVersion20 always false here. The phone helper gets
+            // isVersion20, so its "!isVersion20" cases give a type and label; the other helpers
+            // get isVersion30 as their isVersion20 parameter, and the birthday branch below
+            // always runs.
             bool isVersion30 = true;
             bool isVersion20 = false;
             AndroidContact contact = new AndroidContact();
@@ -30,7 +31,7 @@ namespace BackupInfoParse.Helper
                 // A UID that is not a plain integer (null, text, or out of Int32 range) throws
                 // here, and the contact then gets a random ID, so IDs are not stable across
                 // repeated imports of the same card.
-                contact.ID = Convert.ToInt32(cardTool.UID);//赋予一个联系人ID
+                contact.ID = int.Parse(cardTool.UID);//赋予一个联系人ID
             }
             catch
             {
@@ -89,7 +90,7 @@ namespace BackupInfoParse.Helper
             // Order matters: notes first, then nicknames, websites and dates, and the birthday
             // last, because all of them append to the same Note text.
             BuildNotesForContact(contact, cardTool, isVersion30);
-            BuildPhoneForContact(contact, cardTool, isVersion30);
+            BuildPhoneForContact(contact, cardTool, isVersion20);
             BuildEmailForContact(contact, cardTool, isVersion30);
             BuildIMForContact(contact, cardTool);
             BuildAddressForContact(contact, cardTool);
@@ -196,10 +197,7 @@ namespace BackupInfoParse.Helper
                         {
                             contact.Note.Note += "\r\n";
                         }
-                        // The value itself starts with CRLF, so after existing text there is an
-                        // empty line between entries, and on an empty note it begins with a blank
-                        // line.
-                        contact.Note.Note += "\r\n昵称：" + nickName.Data;
+                        contact.Note.Note += "昵称：" + nickName.Data;
                     }
                 }
             }
@@ -217,8 +215,7 @@ namespace BackupInfoParse.Helper
                         {
                             contact.Note.Note += "\r\n";
                         }
-                        // Same doubled line break as for nicknames.
-                        contact.Note.Note += "\r\n网页：" + website.Data;
+                        contact.Note.Note += "网页：" + website.Data;
                     }
                 }
             }
@@ -313,8 +310,8 @@ namespace BackupInfoParse.Helper
                         switch (phoneNumber.NumberType)
                         {
                             case PhoneNumberType_enum.Assistant:
-                                // Because isVersion20 is true, these guarded cases set no type,
-                                // leaving AndroidPhone's default type and no label.
+                                // These guarded cases give a custom type and label only for a
+                                // card that is not version 2.0.
                                 if (!isVersion20)
                                 {
                                     phone.Type = AndroidPhoneTypes.CustomTel;

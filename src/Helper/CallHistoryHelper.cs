@@ -33,7 +33,7 @@ namespace BackupInfoParse.Helper
                         callInfo.StartTime = Convert.IsDBNull(dataRow["date"]) ? DateTime.Now : Convert.ToDateTime(dataRow["date"]);
                         duration = Convert.IsDBNull(dataRow["duration"]) ? 0 : Convert.ToInt64(dataRow["duration"]);
                         callInfo.Duration = TimeSpan.FromSeconds(duration);
-                        callType = Convert.ToInt32(dataRow["calltype"]);
+                        callType = Convert.IsDBNull(dataRow["calltype"]) ? 0 : Convert.ToInt32(dataRow["calltype"]);
                         callInfo.CallType = (CallType)callType;
                         callInfo.EndTime = callInfo.StartTime.AddSeconds(duration);
                         callhistoryList.Add(callInfo);

@@ -54,7 +54,10 @@ namespace BackupInfoParse.Helper
                                     // per loop; an odd child count throws
                                     // ArgumentOutOfRangeException on the last key, and a repeated
                                     // key throws from Add.
-                                    string value = node.ChildNodes[++i].InnerText;
+                                    // A plist boolean is an empty <true/> or <false/>
+                                    // element: its name is the value.
+                                    XmlNode valueNode = node.ChildNodes[++i];
+                                    string value = valueNode.Name == "true" || valueNode.Name == "false" ? valueNode.Name : valueNode.InnerText;
                                     keyValueDictionary.Add(key, value);
                                 }
                                 // An empty dict produces no record, so the result holds only

@@ -99,14 +99,14 @@ namespace BackupInfoParse.Helper
         {
             get
             {
-                // Unlike ToString, this leaves out prefix and suffix; the result is never empty
-                // because it falls back to "未命名".
-                fullName = this.FirstName + this.LastName + this.MiddleName;
-                if (string.IsNullOrEmpty(fullName))
+                // Unlike ToString, this leaves out prefix and suffix; without name parts it is the
+                // assigned full name, and the result is never empty because it falls back to "未命名".
+                string name = this.FirstName + this.LastName + this.MiddleName;
+                if (string.IsNullOrEmpty(name))
                 {
-                    fullName = "未命名";
+                    name = string.IsNullOrEmpty(fullName) ? "未命名" : fullName;
                 }
-                return fullName.Trim();
+                return name.Trim();
             }
             set
             {

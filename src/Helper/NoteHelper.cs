@@ -17,7 +17,7 @@ namespace BackupInfoParse.Helper
             List<IOSNote> rlt = null;
             if (!string.IsNullOrEmpty(file) && File.Exists(file))
             {
-                using (Stream fStream = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+                using (Stream fStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     IFormatter formatter = new BinaryFormatter();
 
