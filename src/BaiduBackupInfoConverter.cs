@@ -253,8 +253,10 @@ namespace BackupInfoParse
                                     && IsPathInside(localapkSource, sourceFileName)
                                     && IsPathInside(apkPath, destFileName))
                                 {
-                                    FileCopyByStream(sourceFileName, destFileName);
-                                    listDataPackagInfo.Add(packageInfo);
+                                    if (FileCopyByStream(sourceFileName, destFileName))
+                                    {
+                                        listDataPackagInfo.Add(packageInfo);
+                                    }
                                 }
 
 
@@ -444,6 +446,8 @@ namespace BackupInfoParse
                         }
                         catch
                         {
+                            fsWrite.Dispose();
+                            File.Delete(destFileName);
                             return false;
                         }
                     }
@@ -1317,7 +1321,7 @@ namespace BackupInfoParse
 
                     }
 #endregion
-                    itemsContact_1.AppendChild(item_2);
+                    itemsContact_1.AppendChild(cItems_1.ParentNode);
 #endregion
 
 #region
@@ -1366,7 +1370,7 @@ namespace BackupInfoParse
                     }
 #endregion
                     
-                    itemsContact_1.AppendChild(item_2);
+                    itemsContact_1.AppendChild(cItems_2.ParentNode);
 #endregion
 
 #region
@@ -2484,7 +2488,7 @@ namespace BackupInfoParse
                             item_2 = xmlDoc.CreateElement("item");
 
                             index_2 = xmlDoc.CreateElement("index");
-                            index_2.InnerText = "371";
+                            index_2.InnerText = "360";
                             item_2.AppendChild(index_2);
 
                             type_2 = xmlDoc.CreateElement("type");
@@ -3518,7 +3522,7 @@ namespace BackupInfoParse
                     lengthElem_2 = xmlDoc.CreateAttribute("length");
                     lengthElem_2.Value = "8";
                     dataElem_2.Attributes.Append(lengthElem_2);
-                    info.StartTime = info.StartTime - TimeSpan.FromHours(8);
+                    info.StartTime = info.StartTime.ToUniversalTime();
                     TimeSpan tse = info.StartTime - new DateTime(1970, 1, 1);
                     long timeLong = (long)tse.TotalSeconds;
 
@@ -4094,7 +4098,10 @@ namespace BackupInfoParse
                                 Directory.CreateDirectory(destPath.Substring(0, destPath.LastIndexOf("\\")));
                             }
 
-                            FileCopyByStream(photo.LocalPath, destPath);
+                            if (!FileCopyByStream(photo.LocalPath, destPath))
+                            {
+                                continue;
+                            }
                             string targetPath = Path.Combine(targetDirectoryPath, "{" + guid + "}" + devicePath);
                             lengthElem_4.Value = GetUTF8StringLength(targetPath);
                             dataElem_4.Attributes.Append(lengthElem_4);
@@ -4289,7 +4296,11 @@ namespace BackupInfoParse
                         Directory.CreateDirectory(destPath.Substring(0, destPath.LastIndexOf("\\")));
                     }
 
-                    FileCopyByStream(sourcePath, destPath);
+                    if (!FileCopyByStream(sourcePath, destPath))
+                    {
+                        musicItems.RemoveChild(itemElem_1);
+                        continue;
+                    }
 
                     string targetPath = Path.Combine("Music", "{" + guid + "}" + devicePath);
                     lengthElem_2.Value = GetUTF8StringLength(targetPath);
@@ -4316,7 +4327,7 @@ namespace BackupInfoParse
                     dataElem_2 = xmlDoc.CreateElement("data");
 
                     lengthElem_2 = xmlDoc.CreateAttribute("length");
-                    lengthElem_2.Value = music.MusicSize.Length.ToString();
+                    lengthElem_2.Value = "8";
                     dataElem_2.Attributes.Append(lengthElem_2);
 
                     dataElem_2.InnerText = music.MusicSize;
@@ -4340,7 +4351,7 @@ namespace BackupInfoParse
                     dataElem_2 = xmlDoc.CreateElement("data");
 
                     lengthElem_2 = xmlDoc.CreateAttribute("length");
-                    lengthElem_2.Value = GetUTF8StringLength(music.MusicID);
+                    lengthElem_2.Value = "4";
                     dataElem_2.Attributes.Append(lengthElem_2);
 
                     dataElem_2.InnerText = music.MusicID;

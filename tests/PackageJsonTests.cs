@@ -27,8 +27,9 @@ namespace BackupInfoParse.Tests
         [Fact]
         public void ConvertWritesEveryModuleAndItsCount()
         {
+            string backup = MakeBackup();
             string destination = Backups.NewFolder();
-            Assert.True(BaiduBackupInfoConverter.Convert(MakeBackup() + "\\package.json", destination + "\\"));
+            Assert.True(BaiduBackupInfoConverter.Convert(backup + "\\package.json", destination + "\\"));
 
             string tmp = BaiduBackupInfoConverter.destDirectoryPath;
             Assert.EndsWith("(13800138000)_tmp", tmp);
@@ -49,6 +50,11 @@ namespace BackupInfoParse.Tests
             string music = Backups.Values(Path.Combine(tmp, "music.dat"), "9")[0];
             Assert.Equal("mp3", File.ReadAllText(Backups.Listed(tmp, music)));
             Assert.Single(Directory.GetFiles(Path.Combine(tmp, "picture"), "a.jpg", SearchOption.AllDirectories));
+
+            // A second conversion in the same process, of a camera list that names a missing photo.
+            Backups.Write(backup, "camera.json", "[{\"path\":\"/sdcard/DCIM/Camera/gone.jpg\",\"localpath\":\"/camera/gone.jpg\"},{\"path\":\"/sdcard/DCIM/Camera/a.jpg\",\"localpath\":\"/camera/a.jpg\"}]");
+            Assert.True(BaiduBackupInfoConverter.Convert(backup + "\\package.json", Backups.NewFolder() + "\\"));
+            Assert.Equal(new[] { "a.jpg" }, Backups.Values(Path.Combine(BaiduBackupInfoConverter.destDirectoryPath, "picture.dat"), "10"));
         }
 
         [Fact]
