@@ -30,10 +30,10 @@ namespace BackupInfoParse
             {
                 Directory.CreateDirectory(addressFilepath);
             }
-            DirectoryInfo addressdiri = new DirectoryInfo(addressFilepath);
+            DirectoryInfo addressDirectory = new DirectoryInfo(addressFilepath);
             // Only files ending in .vcf directly inside the folder are read, not subfolders. The
             // order GetFiles returns them in decides the order of contacts in the output.
-            FileInfo[] vcffileCollection = addressdiri.GetFiles("*.vcf");
+            FileInfo[] vcffileCollection = addressDirectory.GetFiles("*.vcf");
             // With no vCard files the method returns without touching destDirectoryPath, so an
             // earlier contact.dat is left in place.
             if ((vcffileCollection != null) && vcffileCollection.Length > 0)
@@ -94,11 +94,11 @@ namespace BackupInfoParse
                     type.InnerText = @"STRUCT";
                     item.AppendChild(type);
 
-                    XmlElement temitems = document.CreateElement("items");
-                    item.AppendChild(temitems);
+                    XmlElement addressBookItems = document.CreateElement("items");
+                    item.AppendChild(addressBookItems);
 
                     XmlElement titem = document.CreateElement("item");
-                    temitems.AppendChild(titem);
+                    addressBookItems.AppendChild(titem);
                     XmlElement tindex = document.CreateElement("index");
                     tindex.InnerText = "103";
                     titem.AppendChild(tindex);
@@ -117,7 +117,7 @@ namespace BackupInfoParse
                     titem.AppendChild(tdata);
 
                     titem = document.CreateElement("item");
-                    temitems.AppendChild(titem);
+                    addressBookItems.AppendChild(titem);
                     tindex = document.CreateElement("index");
                     tindex.InnerText = "104";
                     titem.AppendChild(tindex);
@@ -134,7 +134,7 @@ namespace BackupInfoParse
                     titem.AppendChild(tdata);
 
                     titem = document.CreateElement("item");
-                    temitems.AppendChild(titem);
+                    addressBookItems.AppendChild(titem);
                     tindex = document.CreateElement("index");
                     tindex.InnerText = "105";
                     titem.AppendChild(tindex);
@@ -153,7 +153,7 @@ namespace BackupInfoParse
                     titem.AppendChild(tdata);
 
                     titem = document.CreateElement("item");
-                    temitems.AppendChild(titem);
+                    addressBookItems.AppendChild(titem);
                     tindex = document.CreateElement("index");
                     tindex.InnerText = "106";
                     titem.AppendChild(tindex);
@@ -170,9 +170,9 @@ namespace BackupInfoParse
                     titem.AppendChild(tdata);
 
                     // List 201 is always written with an empty items element. No entries are ever
-                    // added to imem.
+                    // added to list201Items.
                     titem = document.CreateElement("item");
-                    temitems.AppendChild(titem);
+                    addressBookItems.AppendChild(titem);
                     tindex = document.CreateElement("index");
                     tindex.InnerText = "201";
                     titem.AppendChild(tindex);
@@ -181,10 +181,10 @@ namespace BackupInfoParse
                     ttype.InnerText = @"LIST";
                     titem.AppendChild(ttype);
 
-                    XmlElement imem = document.CreateElement("items");
-                    titem.AppendChild(imem);
+                    XmlElement list201Items = document.CreateElement("items");
+                    titem.AppendChild(list201Items);
 
-                    // Item 301 is built detached and is only appended to temitems after the
+                    // Item 301 is built detached and is only appended to addressBookItems after the
                     // contact loop. It therefore ends up as the last child inside item 102, after
                     // 103 to 106 and 201.
                     titem = document.CreateElement("item");
@@ -197,29 +197,29 @@ namespace BackupInfoParse
                     ttype.InnerText = @"LIST";
                     titem.AppendChild(ttype);
 
-                    // tems collects one 302 STRUCT per contact, in sumlist order. It is attached
+                    // contactItems collects one 302 STRUCT per contact, in sumlist order. It is attached
                     // to item 301 only after the loop.
-                    XmlElement tems = document.CreateElement("items");
+                    XmlElement contactItems = document.CreateElement("items");
 
                     foreach (var p in sumlist)
                     {
                         // Each contact becomes one 302 STRUCT whose children follow a fixed order:
                         // 303 to 309, 311, 313, 320, 341, 351, 361, 381, 391, 401 and 411. That
                         // order holds even when the lists are empty.
-                        XmlElement tem = document.CreateElement("item");
+                        XmlElement contactItem = document.CreateElement("item");
 
                         XmlElement itindex = document.CreateElement("index");
                         itindex.InnerText = "302";
-                        tem.AppendChild(itindex);
+                        contactItem.AppendChild(itindex);
 
                         XmlElement ittype = document.CreateElement("type");
                         ittype.InnerText = @"STRUCT";
-                        tem.AppendChild(ittype);
+                        contactItem.AppendChild(ittype);
 
-                        XmlElement temitms = document.CreateElement("items");
-                        tem.AppendChild(temitms);
+                        XmlElement contactFields = document.CreateElement("items");
+                        contactItem.AppendChild(contactFields);
 
-                        tems.AppendChild(tem);
+                        contactItems.AppendChild(contactItem);
 
                         XmlElement titem1 = document.CreateElement("item");
                         XmlElement tindex1 = document.CreateElement("index");
@@ -239,7 +239,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = p.ID.ToString();
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -265,7 +265,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = note;
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -292,7 +292,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = department;
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -311,7 +311,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = @"";
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -337,7 +337,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = jobTitle;
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -357,7 +357,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = p.Starred.ToString().ToLower();
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -399,7 +399,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = phototitle;
                         titem1.AppendChild(tdata1);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -412,10 +412,10 @@ namespace BackupInfoParse
 
                         // List 311 is attached to the contact before it is filled, so a contact
                         // without groups still carries an empty 311 list.
-                        XmlElement cgi = document.CreateElement("items");
-                        titem1.AppendChild(cgi);
+                        XmlElement groupIdItems = document.CreateElement("items");
+                        titem1.AppendChild(groupIdItems);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         // Each group key is written as an INT with a length of 4.
                         if((p.Groups!=null) && p.Groups.Count>0){
@@ -436,7 +436,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = q.ToString();
                                 titem1.AppendChild(tdata1);
 
-                                cgi.AppendChild(titem1);
+                                groupIdItems.AppendChild(titem1);
                             }
                         }
 
@@ -449,10 +449,10 @@ namespace BackupInfoParse
                         ttype1.InnerText = @"LIST";
                         titem1.AppendChild(ttype1);
 
-                        XmlElement cgis = document.CreateElement("items");
-                        titem1.AppendChild(cgis);
+                        XmlElement groupNameItems = document.CreateElement("items");
+                        titem1.AppendChild(groupNameItems);
 
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         // This loop walks the same Groups.Keys as the 311 loop, and nothing
                         // changes the collection in between. So the nth id in list 311 lines up
@@ -479,15 +479,15 @@ namespace BackupInfoParse
                                 tdata1.InnerText = group.Name;
                                 titem1.AppendChild(tdata1);
 
-                                cgis.AppendChild(titem1);
+                                groupNameItems.AppendChild(titem1);
                             }
                         }
 
                         // Struct 320 holds the name parts. It is appended to the contact first and
-                        // then filled through ciem, so its children follow in index order 321 to
+                        // then filled through nameItems, so its children follow in index order 321 to
                         // 331.
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "320";
@@ -497,8 +497,8 @@ namespace BackupInfoParse
                         ttype1.InnerText = @"STRUCT";
                         titem1.AppendChild(ttype1);
 
-                        XmlElement ciem=document.CreateElement("items");
-                        titem1.AppendChild(ciem);
+                        XmlElement nameItems=document.CreateElement("items");
+                        titem1.AppendChild(nameItems);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -512,20 +512,19 @@ namespace BackupInfoParse
                         tdata1 = document.CreateElement("data");
                         tl1 = document.CreateAttribute("length");
 
-                        // Field 321 receives the full name, not a family name, even though the
-                        // local variable is called familyName. A null Name or an empty value
-                        // writes an empty string.
-                        var familyName=string.Empty;
+                        // Field 321 receives the full name. A null Name or an empty value writes
+                        // an empty string.
+                        var fullName=string.Empty;
                         if((p.Name!=null) && (!string.IsNullOrEmpty(p.Name.FullName))){
-                            familyName=p.Name.FullName;
+                            fullName=p.Name.FullName;
                         }
 
-                        tl1.Value = GetUTF8StringLength(familyName);
+                        tl1.Value = GetUTF8StringLength(fullName);
                         tdata1.Attributes.Append(tl1);
-                        tdata1.InnerText = familyName;
+                        tdata1.InnerText = fullName;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -549,7 +548,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = lastName;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -573,7 +572,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = firstName;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -597,7 +596,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = middleName;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -624,7 +623,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = firstPhonetic;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -649,7 +648,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = middlePhonetic;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -674,7 +673,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = lastPhonetic;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -693,7 +692,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = "0";
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -719,7 +718,7 @@ namespace BackupInfoParse
                         tdata1.InnerText = nickName;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -736,17 +735,17 @@ namespace BackupInfoParse
                         // The honorific prefix and suffix are copied as they are whenever Name is
                         // not null. Their null-or-empty handling differs from fields 321 to 324,
                         // which are checked with IsNullOrEmpty.
-                        var perfix=string.Empty;
+                        var prefix=string.Empty;
                         if(p.Name!=null){
-                            perfix=p.Name.HonorificPerfix;
+                            prefix=p.Name.HonorificPerfix;
                         }
 
-                        tl1.Value = GetUTF8StringLength(perfix);
+                        tl1.Value = GetUTF8StringLength(prefix);
                         tdata1.Attributes.Append(tl1);
-                        tdata1.InnerText = perfix;
+                        tdata1.InnerText = prefix;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
                         tindex1 = document.CreateElement("index");
@@ -770,10 +769,10 @@ namespace BackupInfoParse
                         tdata1.InnerText = suffix;
                         titem1.AppendChild(tdata1);
 
-                        ciem.AppendChild(titem1);
+                        nameItems.AppendChild(titem1);
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "341";
@@ -785,26 +784,26 @@ namespace BackupInfoParse
 
                         // Phone list 341 is always present, and it is left empty when the contact
                         // has no phones.
-                        XmlElement hpe=document.CreateElement("items");
-                        titem1.AppendChild(hpe);
+                        XmlElement phoneItems=document.CreateElement("items");
+                        titem1.AppendChild(phoneItems);
 
                         if((p.Phones!=null) && (p.Phones.Count>0)){
                             foreach(var s in p.Phones){
                                 // Each phone becomes a 342 STRUCT with children in this order:
                                 // type 343, label 344, number 345, and key 340 last.
-                                var temrti=document.CreateElement("item");
-                                hpe.AppendChild(temrti);
+                                var entry=document.CreateElement("item");
+                                phoneItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="342";
-                                temrti.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="342";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temrti.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temrti.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -822,43 +821,43 @@ namespace BackupInfoParse
                             // share one code table: custom 0, home 1, mobile 2, work 3, work fax
                             // 4, home fax 5, pager 6, other 7. Only iOS uses iPhone 8, main 9 and
                             // other fax 10.
-                            var tint=-1;
+                            var typeCode=-1;
                             if(s is AndroidPhone){
                                 switch((s as AndroidPhone).Type){
-                                    case AndroidPhoneTypes.CustomTel:tint=0;break;
-                                    case AndroidPhoneTypes.HomeTel:tint=1;break;
-                                    case AndroidPhoneTypes.MobileTel:tint=2;break;
-                                    case AndroidPhoneTypes.WorkTel:tint=3;break;
-                                    case AndroidPhoneTypes.WorkFax:tint=4;break;
-                                    case AndroidPhoneTypes.HomeFax:tint=5;break;
-                                    case AndroidPhoneTypes.Pager:tint=6;break;
-                                    case AndroidPhoneTypes.OtherTel:tint=7;break;
+                                    case AndroidPhoneTypes.CustomTel:typeCode=0;break;
+                                    case AndroidPhoneTypes.HomeTel:typeCode=1;break;
+                                    case AndroidPhoneTypes.MobileTel:typeCode=2;break;
+                                    case AndroidPhoneTypes.WorkTel:typeCode=3;break;
+                                    case AndroidPhoneTypes.WorkFax:typeCode=4;break;
+                                    case AndroidPhoneTypes.HomeFax:typeCode=5;break;
+                                    case AndroidPhoneTypes.Pager:typeCode=6;break;
+                                    case AndroidPhoneTypes.OtherTel:typeCode=7;break;
                                 }
                             }else{
                                 // Every phone that is not an AndroidPhone must be an IOSPhone,
                                 // because the as cast is used without a null check here and in the
                                 // label lookup below.
                                 switch((s as IOSPhone).PhoneType){
-                                    case IOSPhoneType.Mobile:tint=2;break;
-                                    case IOSPhoneType.iPhone:tint=8;break;
-                                    case IOSPhoneType.Home:tint=1;break;
-                                    case IOSPhoneType.Work:tint=3;break;
-                                    case IOSPhoneType.Main:tint=9;break;
-                                    case IOSPhoneType.HomeFAX:tint=5;break;
-                                    case IOSPhoneType.WorkFAX:tint=4;break;
-                                    case IOSPhoneType.Pager:tint=6;break;
-                                    case IOSPhoneType.Other:tint=7;break;
-                                    case IOSPhoneType.OtherFAX:tint=10;break;
-                                    case IOSPhoneType.Custom:tint=0;break;
+                                    case IOSPhoneType.Mobile:typeCode=2;break;
+                                    case IOSPhoneType.iPhone:typeCode=8;break;
+                                    case IOSPhoneType.Home:typeCode=1;break;
+                                    case IOSPhoneType.Work:typeCode=3;break;
+                                    case IOSPhoneType.Main:typeCode=9;break;
+                                    case IOSPhoneType.HomeFAX:typeCode=5;break;
+                                    case IOSPhoneType.WorkFAX:typeCode=4;break;
+                                    case IOSPhoneType.Pager:typeCode=6;break;
+                                    case IOSPhoneType.Other:typeCode=7;break;
+                                    case IOSPhoneType.OtherFAX:typeCode=10;break;
+                                    case IOSPhoneType.Custom:typeCode=0;break;
                                 }
                             }
 
                             tl1.Value = "4";
                             tdata1.Attributes.Append(tl1);
-                            tdata1.InnerText = tint.ToString();
+                            tdata1.InnerText = typeCode.ToString();
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -884,7 +883,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = tlabel;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -905,7 +904,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = s.Number;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -931,13 +930,13 @@ namespace BackupInfoParse
                             tdata1.InnerText = key;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             }
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "351";
@@ -949,26 +948,26 @@ namespace BackupInfoParse
 
                         // E-mail list 351 is always present, and it is left empty when the contact
                         // has no addresses.
-                        XmlElement hpes=document.CreateElement("items");
-                        titem1.AppendChild(hpes);
+                        XmlElement emailItems=document.CreateElement("items");
+                        titem1.AppendChild(emailItems);
 
                         if((p.Emails!=null) && (p.Emails.Count>0)){
                             foreach(var s in p.Emails){
                                 // Each e-mail becomes a 352 STRUCT with children in this order:
                                 // type 353, label 354, address 355, and key 350 last.
-                                var temrti=document.CreateElement("item");
-                                hpes.AppendChild(temrti);
+                                var entry=document.CreateElement("item");
+                                emailItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="352";
-                                temrti.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="352";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temrti.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temrti.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -986,32 +985,32 @@ namespace BackupInfoParse
                             // Android has mobile 4, and any unmapped kind writes -1. This table is
                             // separate from the phone codes, so the same number has a different
                             // meaning here.
-                            var tint=-1;
+                            var typeCode=-1;
                             if(s is AndroidEmail){
                                 switch((s as AndroidEmail).Type){
-                                    case AndroidEmailTypes.Custom:tint=0;break;
-                                    case AndroidEmailTypes.Home:tint=1;break;
-                                    case AndroidEmailTypes.Work:tint=2;break;
-                                    case AndroidEmailTypes.Other:tint=3;break;
-                                    case AndroidEmailTypes.Mobile:tint=4;break;
+                                    case AndroidEmailTypes.Custom:typeCode=0;break;
+                                    case AndroidEmailTypes.Home:typeCode=1;break;
+                                    case AndroidEmailTypes.Work:typeCode=2;break;
+                                    case AndroidEmailTypes.Other:typeCode=3;break;
+                                    case AndroidEmailTypes.Mobile:typeCode=4;break;
                                 }
                             }else{
                                 // Every e-mail that is not an AndroidEmail must be an IOSEmail,
                                 // because the as cast is used without a null check.
                                 switch((s as IOSEmail).EmailType){
-                                    case IOSEmailType.Home:tint=1;break;
-                                    case IOSEmailType.Work:tint=2;break;
-                                    case IOSEmailType.Other:tint=3;break;
-                                    case IOSEmailType.Custom:tint=0;break;
+                                    case IOSEmailType.Home:typeCode=1;break;
+                                    case IOSEmailType.Work:typeCode=2;break;
+                                    case IOSEmailType.Other:typeCode=3;break;
+                                    case IOSEmailType.Custom:typeCode=0;break;
                                 }
                             }
 
                             tl1.Value = "4";
                             tdata1.Attributes.Append(tl1);
-                            tdata1.InnerText = tint.ToString();
+                            tdata1.InnerText = typeCode.ToString();
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1037,7 +1036,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = tlabel;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1056,7 +1055,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = s.Value;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1084,13 +1083,13 @@ namespace BackupInfoParse
                             tdata1.InnerText = key;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             }
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "361";
@@ -1102,8 +1101,8 @@ namespace BackupInfoParse
 
                         // Postal address list 361 is always present, and it is left empty when the
                         // contact has no addresses.
-                        XmlElement hpee=document.CreateElement("items");
-                        titem1.AppendChild(hpee);
+                        XmlElement addressItems=document.CreateElement("items");
+                        titem1.AppendChild(addressItems);
 
                         if((p.PostalAddresses!=null) && (p.PostalAddresses.Count>0)){
                             foreach(var s in p.PostalAddresses){
@@ -1111,19 +1110,19 @@ namespace BackupInfoParse
                                 // type 363, label 364, province 365, city 366, street 367,
                                 // postcode 368, display text 369, country code 370, country 371,
                                 // and key 360 last.
-                                var temrti=document.CreateElement("item");
-                                hpee.AppendChild(temrti);
+                                var entry=document.CreateElement("item");
+                                addressItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="362";
-                                temrti.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="362";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temrti.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temrti.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1139,32 +1138,32 @@ namespace BackupInfoParse
 
                             // The address codes are custom 0, home 1, work 2 and other 3, the same
                             // on both platforms. Any unmapped kind writes -1.
-                            var tint=-1;
+                            var typeCode=-1;
                             if(s is AndroidPostalAddress){
                                 switch((s as AndroidPostalAddress).Type){
-                                    case AndroidPostalAddressTypes.Custom:tint=0;break;
-                                    case AndroidPostalAddressTypes.Home:tint=1;break;
-                                    case AndroidPostalAddressTypes.Work:tint=2;break;
-                                    case AndroidPostalAddressTypes.Other:tint=3;break;
+                                    case AndroidPostalAddressTypes.Custom:typeCode=0;break;
+                                    case AndroidPostalAddressTypes.Home:typeCode=1;break;
+                                    case AndroidPostalAddressTypes.Work:typeCode=2;break;
+                                    case AndroidPostalAddressTypes.Other:typeCode=3;break;
                                 }
                             }else{
                                 // Every address that is not an AndroidPostalAddress must be an
                                 // IOSPostalAddress, because the as cast is used without a null
                                 // check.
                                 switch((s as IOSPostalAddress).AddressType){
-                                    case PostalAddressType.Home:tint=1;break;
-                                    case PostalAddressType.Work:tint=2;break;
-                                    case PostalAddressType.Other:tint=3;break;
-                                    case PostalAddressType.Custom:tint=0;break;
+                                    case PostalAddressType.Home:typeCode=1;break;
+                                    case PostalAddressType.Work:typeCode=2;break;
+                                    case PostalAddressType.Other:typeCode=3;break;
+                                    case PostalAddressType.Custom:typeCode=0;break;
                                 }
                             }
 
                             tl1.Value = "4";
                             tdata1.Attributes.Append(tl1);
-                            tdata1.InnerText = tint.ToString();
+                            tdata1.InnerText = typeCode.ToString();
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1190,7 +1189,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = tlabel;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1216,7 +1215,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = province;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1242,7 +1241,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = city;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1268,7 +1267,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = street;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1295,7 +1294,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = zipCode;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1321,7 +1320,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = displayAddress;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1347,7 +1346,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = countryCode;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1373,7 +1372,7 @@ namespace BackupInfoParse
                             tdata1.InnerText = country;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             titem1 = document.CreateElement("item");
                             tindex1 = document.CreateElement("index");
@@ -1399,13 +1398,13 @@ namespace BackupInfoParse
                             tdata1.InnerText = key;
                             titem1.AppendChild(tdata1);
 
-                            uitems.AppendChild(titem1);
+                            entryItems.AppendChild(titem1);
 
                             }
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "381";
@@ -1417,27 +1416,27 @@ namespace BackupInfoParse
 
                         // IM list 381 is always present, and it is left empty when the contact has
                         // no messaging accounts.
-                        XmlElement hpeg=document.CreateElement("items");
-                        titem1.AppendChild(hpeg);
+                        XmlElement imItems=document.CreateElement("items");
+                        titem1.AppendChild(imItems);
 
                         if((p.IMs!=null) && (p.IMs.Count>0)){
                             foreach(var s in p.IMs){
                                 // Each messaging account becomes a 382 STRUCT with children in
                                 // this order: 383, 384, an always empty 385, value 386, label 387,
                                 // and key 380 last.
-                                var temrti=document.CreateElement("item");
-                                hpeg.AppendChild(temrti);
+                                var entry=document.CreateElement("item");
+                                imItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="382";
-                                temrti.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="382";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temrti.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temrti.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1452,13 +1451,12 @@ namespace BackupInfoParse
                                 tl1 = document.CreateAttribute("length");
 
                                 // Field 383 is the INT 1 for every account, whatever its service.
-                                var tind=1;
                                 tl1.Value = "4";
                                 tdata1.Attributes.Append(tl1);
-                                tdata1.InnerText = tind.ToString();
+                                tdata1.InnerText = "1";
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1476,43 +1474,43 @@ namespace BackupInfoParse
                                 // AIM 1, Windows Live 2, Yahoo 3, Skype 4, QQ 5, Google Talk 6,
                                 // ICQ 7, Jabber 8, Fetion 9, MSN 10. iOS services without such a
                                 // code (Facebook, Gadu-Gadu) are written as custom.
-                                var tint=-1;
+                                var typeCode=-1;
                                 if(s is AndroidIM){
                                     switch((s as AndroidIM).Type){
-                                        case AndroidIMType.Custom:tint=0;break;
-                                        case AndroidIMType.AIM:tint=1;break;
-                                        case AndroidIMType.WindowsLive:tint=2;break;
-                                        case AndroidIMType.Yahoo:tint=3;break;
-                                        case AndroidIMType.Skype:tint=4;break;
-                                        case AndroidIMType.QQ:tint=5;break;
-                                        case AndroidIMType.GooleTalk:tint=6;break;
-                                        case AndroidIMType.ICQ:tint=7;break;
-                                        case AndroidIMType.Jabber:tint=8;break;
-                                        case AndroidIMType.Fetion:tint=9;break;
-                                        case AndroidIMType.MSN:tint=10;break;
+                                        case AndroidIMType.Custom:typeCode=0;break;
+                                        case AndroidIMType.AIM:typeCode=1;break;
+                                        case AndroidIMType.WindowsLive:typeCode=2;break;
+                                        case AndroidIMType.Yahoo:typeCode=3;break;
+                                        case AndroidIMType.Skype:typeCode=4;break;
+                                        case AndroidIMType.QQ:typeCode=5;break;
+                                        case AndroidIMType.GooleTalk:typeCode=6;break;
+                                        case AndroidIMType.ICQ:typeCode=7;break;
+                                        case AndroidIMType.Jabber:typeCode=8;break;
+                                        case AndroidIMType.Fetion:typeCode=9;break;
+                                        case AndroidIMType.MSN:typeCode=10;break;
                                     }
                                 }else{
                                     switch((s as IOSIM).IMServiceKind){
-                                        case IOSIMServiceKind.AIM:tint=1;break;
-                                        case IOSIMServiceKind.GoogleTalk:tint=6;break;
-                                        case IOSIMServiceKind.Yahoo:tint=3;break;
-                                        case IOSIMServiceKind.MSN:tint=10;break;
-                                        case IOSIMServiceKind.ICQ:tint=7;break;
-                                        case IOSIMServiceKind.Jabber:tint=8;break;
-                                        case IOSIMServiceKind.Skype:tint=4;break;
-                                        case IOSIMServiceKind.QQ:tint=5;break;
-                                        case IOSIMServiceKind.Facebook:tint=0;break;
-                                        case IOSIMServiceKind.GaduGadu:tint=0;break;
-                                        case IOSIMServiceKind.Custom:tint=0;break;
+                                        case IOSIMServiceKind.AIM:typeCode=1;break;
+                                        case IOSIMServiceKind.GoogleTalk:typeCode=6;break;
+                                        case IOSIMServiceKind.Yahoo:typeCode=3;break;
+                                        case IOSIMServiceKind.MSN:typeCode=10;break;
+                                        case IOSIMServiceKind.ICQ:typeCode=7;break;
+                                        case IOSIMServiceKind.Jabber:typeCode=8;break;
+                                        case IOSIMServiceKind.Skype:typeCode=4;break;
+                                        case IOSIMServiceKind.QQ:typeCode=5;break;
+                                        case IOSIMServiceKind.Facebook:typeCode=0;break;
+                                        case IOSIMServiceKind.GaduGadu:typeCode=0;break;
+                                        case IOSIMServiceKind.Custom:typeCode=0;break;
                                     }
                                 }
 
                                 tl1.Value = "4";
                                 tdata1.Attributes.Append(tl1);
-                                tdata1.InnerText = tint.ToString();
+                                tdata1.InnerText = typeCode.ToString();
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1532,7 +1530,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = string.Empty;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1561,7 +1559,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = value;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1587,7 +1585,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = label;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1613,12 +1611,12 @@ namespace BackupInfoParse
                                 tdata1.InnerText = key;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
                             }
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "391";
@@ -1630,8 +1628,8 @@ namespace BackupInfoParse
 
                         // Organisation list 391 is always written empty, even for contacts that
                         // have organisations.
-                        XmlElement hpeh=document.CreateElement("items");
-                        titem1.AppendChild(hpeh);
+                        XmlElement organizationItems=document.CreateElement("items");
+                        titem1.AppendChild(organizationItems);
 
                         if((p.Organizations!=null) && (p.Organizations.Count>0)){
                             foreach(var s in p.Organizations){
@@ -1640,7 +1638,7 @@ namespace BackupInfoParse
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "401";
@@ -1652,26 +1650,26 @@ namespace BackupInfoParse
 
                         // Website list 401 is always present, and it is left empty when the
                         // contact has no websites.
-                        XmlElement url=document.CreateElement("items");
-                        titem1.AppendChild(url);
+                        XmlElement websiteItems=document.CreateElement("items");
+                        titem1.AppendChild(websiteItems);
 
                         if((p.Websites!=null) && (p.Websites.Count>0)){
                             foreach(var s in p.Websites){
                                 // Each website becomes a 402 STRUCT with children in this order:
                                 // type 403, URL 404, and key 400 last.
-                                var temu=document.CreateElement("item");
-                                url.AppendChild(temu);
+                                var entry=document.CreateElement("item");
+                                websiteItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="402";
-                                temu.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="402";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temu.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temu.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1689,23 +1687,23 @@ namespace BackupInfoParse
                                 // 2, work 3, home page 4. Other website types and unmapped kinds
                                 // write -1. These numbers run in a different order from the phone
                                 // and e-mail tables.
-                                var tint=-1;
+                                var typeCode=-1;
                                 if(s is IOSWebsite){
                                     switch((s as IOSWebsite).WebKind){
-                                        case IOSWebKind.HomePage:tint=4;break;
-                                        case IOSWebKind.Work:tint=3;break;
-                                        case IOSWebKind.Home:tint=2;break;
-                                        case IOSWebKind.Other:tint=1;break;
-                                        case IOSWebKind.Custom:tint=0;break;
+                                        case IOSWebKind.HomePage:typeCode=4;break;
+                                        case IOSWebKind.Work:typeCode=3;break;
+                                        case IOSWebKind.Home:typeCode=2;break;
+                                        case IOSWebKind.Other:typeCode=1;break;
+                                        case IOSWebKind.Custom:typeCode=0;break;
                                     }
                                 }
 
                                 tl1.Value = "4";
                                 tdata1.Attributes.Append(tl1);
-                                tdata1.InnerText = tint.ToString();
+                                tdata1.InnerText = typeCode.ToString();
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1730,7 +1728,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = value;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1757,12 +1755,12 @@ namespace BackupInfoParse
                                 tdata1.InnerText = label;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
                             }
                         }
 
                         titem1 = document.CreateElement("item");
-                        temitms.AppendChild(titem1);
+                        contactFields.AppendChild(titem1);
 
                         tindex1 = document.CreateElement("index");
                         tindex1.InnerText = "411";
@@ -1774,26 +1772,26 @@ namespace BackupInfoParse
 
                         // Date list 411 is always present, and it is left empty when the contact
                         // has no dates.
-                        XmlElement uanddate=document.CreateElement("items");
-                        titem1.AppendChild(uanddate);
+                        XmlElement dateItems=document.CreateElement("items");
+                        titem1.AppendChild(dateItems);
 
                         if((p.DateEvents!=null) && (p.DateEvents.Count>0)){
                             foreach(var s in p.DateEvents){
                                 // Each date becomes a 412 STRUCT with children in this order: type
                                 // 413, value 414, and key 410 last.
-                                var temi=document.CreateElement("item");
-                                uanddate.AppendChild(temi);
+                                var entry=document.CreateElement("item");
+                                dateItems.AppendChild(entry);
 
-                                var uindex=document.CreateElement("index");
-                                uindex.InnerText="412";
-                                temi.AppendChild(uindex);
+                                var entryIndex=document.CreateElement("index");
+                                entryIndex.InnerText="412";
+                                entry.AppendChild(entryIndex);
 
-                                var utype=document.CreateElement("type");
-                                utype.InnerText="STRUCT";
-                                temi.AppendChild(utype);
+                                var entryType=document.CreateElement("type");
+                                entryType.InnerText="STRUCT";
+                                entry.AppendChild(entryType);
 
-                                var uitems=document.CreateElement("items");
-                                temi.AppendChild(uitems);
+                                var entryItems=document.CreateElement("items");
+                                entry.AppendChild(entryItems);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1809,21 +1807,21 @@ namespace BackupInfoParse
 
                                 // Only IOSDateEvent entries get a type code: custom 0, other 1,
                                 // anniversary 4. Other date types and unmapped kinds write -1.
-                                var tint=-1;
+                                var typeCode=-1;
                                 if(s is IOSDateEvent){
                                     switch((s as IOSDateEvent).Kind){
-                                        case IOSDateKind.Anniversary:tint=4;break;
-                                        case IOSDateKind.Other:tint=1;break;
-                                        case IOSDateKind.Custom:tint=0;break;
+                                        case IOSDateKind.Anniversary:typeCode=4;break;
+                                        case IOSDateKind.Other:typeCode=1;break;
+                                        case IOSDateKind.Custom:typeCode=0;break;
                                     }
                                 }
 
                                 tl1.Value = "4";
                                 tdata1.Attributes.Append(tl1);
-                                tdata1.InnerText = tint.ToString();
+                                tdata1.InnerText = typeCode.ToString();
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1844,7 +1842,7 @@ namespace BackupInfoParse
                                 tdata1.InnerText = s.Value.ToString();
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
 
                                 titem1 = document.CreateElement("item");
                                 tindex1 = document.CreateElement("index");
@@ -1868,15 +1866,15 @@ namespace BackupInfoParse
                                 tdata1.InnerText = key;
                                 titem1.AppendChild(tdata1);
 
-                                uitems.AppendChild(titem1);
+                                entryItems.AppendChild(titem1);
                             }
                         }
                     }
 
                     // All contact STRUCTs are attached to item 301 at this point, once the loop is
                     // done.
-                    titem.AppendChild(tems);
-                    temitems.AppendChild(titem);
+                    titem.AppendChild(contactItems);
+                    addressBookItems.AppendChild(titem);
 
                     // Item 102 joins the document only now, so the document is complete before it
                     // is serialised.
