@@ -98,11 +98,11 @@ namespace BackupInfoParse
                                 // the PackageInfo default and is still written to app.dat.
                                 if (appNode.Attributes["packageName"] != null)
                                 {
-                                    package.Name = appNode.Attributes["packageName"].Value.ToString();
+                                    package.Name = appNode.Attributes["packageName"].Value;
                                 }
                                 if (appNode["versionName"] != null)
                                 {
-                                    package.Version = appNode["versionName"].InnerText.ToString();
+                                    package.Version = appNode["versionName"].InnerText;
                                 }
                                 if (appNode["apkLocalPath"] != null)
                                 {
@@ -238,9 +238,9 @@ namespace BackupInfoParse
                 if (File.Exists(filepath)) File.Delete(filepath);
                 // Passing false leaves out the UTF-8 byte order mark, so the file starts directly
                 // with the XML declaration.
-                UTF8Encoding n = new UTF8Encoding(false);
+                UTF8Encoding utf8 = new UTF8Encoding(false);
                 // InnerXml writes the whole document on one line with no indentation.
-                File.AppendAllText(filepath, doc.InnerXml, n);
+                File.AppendAllText(filepath, doc.InnerXml, utf8);
             }
             #endregion
         }
@@ -296,35 +296,35 @@ namespace BackupInfoParse
 
                             // Each value is taken from the first element of that name at any depth
                             // in the file.
-                            XmlNodeList l1 = doc.GetElementsByTagName("BookPhoneType");
-                            if (l1 != null && l1.Count > 0)
+                            XmlNodeList bookPhoneTypeNodes = doc.GetElementsByTagName("BookPhoneType");
+                            if (bookPhoneTypeNodes != null && bookPhoneTypeNodes.Count > 0)
                             {
-                                pandaReaderInfo.BookPhoneType = l1[0].InnerText;
+                                pandaReaderInfo.BookPhoneType = bookPhoneTypeNodes[0].InnerText;
                             }
-                            XmlNodeList l2 = doc.GetElementsByTagName("BookCount");
-                            if (l2 != null && l2.Count > 0)
+                            XmlNodeList bookCountNodes = doc.GetElementsByTagName("BookCount");
+                            if (bookCountNodes != null && bookCountNodes.Count > 0)
                             {
-                                pandaReaderInfo.BookCount = l2[0].InnerText;
+                                pandaReaderInfo.BookCount = bookCountNodes[0].InnerText;
                             }
-                            XmlNodeList l3 = doc.GetElementsByTagName("FwVersion");
-                            if (l3 != null && l3.Count > 0)
+                            XmlNodeList fwVersionNodes = doc.GetElementsByTagName("FwVersion");
+                            if (fwVersionNodes != null && fwVersionNodes.Count > 0)
                             {
-                                pandaReaderInfo.FwVersion = l3[0].InnerText;
+                                pandaReaderInfo.FwVersion = fwVersionNodes[0].InnerText;
                             }
-                            XmlNodeList l4 = doc.GetElementsByTagName("Identifier");
-                            if (l4 != null && l4.Count > 0)
+                            XmlNodeList identifierNodes = doc.GetElementsByTagName("Identifier");
+                            if (identifierNodes != null && identifierNodes.Count > 0)
                             {
-                                pandaReaderInfo.Identifier = l4[0].InnerText;
+                                pandaReaderInfo.Identifier = identifierNodes[0].InnerText;
                             }
-                            XmlNodeList l5 = doc.GetElementsByTagName("IsJailbreak");
-                            if (l5 != null && l5.Count > 0)
+                            XmlNodeList isJailbreakNodes = doc.GetElementsByTagName("IsJailbreak");
+                            if (isJailbreakNodes != null && isJailbreakNodes.Count > 0)
                             {
-                                pandaReaderInfo.IsJailbreak = l5[0].InnerText;
+                                pandaReaderInfo.IsJailbreak = isJailbreakNodes[0].InnerText;
                             }
-                            XmlNodeList l6 = doc.GetElementsByTagName("PandaReaderVersion");
-                            if (l6 != null && l6.Count > 0)
+                            XmlNodeList pandaReaderVersionNodes = doc.GetElementsByTagName("PandaReaderVersion");
+                            if (pandaReaderVersionNodes != null && pandaReaderVersionNodes.Count > 0)
                             {
-                                pandaReaderInfo.PandaReaderVersion = l6[0].InnerText;
+                                pandaReaderInfo.PandaReaderVersion = pandaReaderVersionNodes[0].InnerText;
                             }
                             break;
                         }
@@ -351,11 +351,8 @@ namespace BackupInfoParse
                                 foreach (FileInfo file in files)
                                 {
                                     // Each value is an object array. Index 0 holds the file name
-                                    // as a string and index 1 holds the length as a long. Later
-                                    // code casts to exactly these types.
-                                    object[] m = new object[] { file.Name, file.Length };
-                                    object bookInformation = (object)m;
-                                    bookList[file.FullName] = bookInformation;
+                                    // and index 1 holds the length.
+                                    bookList[file.FullName] = new object[] { file.Name, file.Length };
                                 }
                             }
                         }
@@ -385,9 +382,7 @@ namespace BackupInfoParse
                                         FileInfo fileInfo = new FileInfo(bookPath);
                                         // The stored name is the book title plus .pdf, not the
                                         // name on disk, so the copy gets a readable name.
-                                        object[] m = new object[] { abook.Name + ".pdf", fileInfo.Length };
-                                        object bookInformation = (object)m;
-                                        bookList.Add(fileInfo.FullName, bookInformation);
+                                        bookList.Add(fileInfo.FullName, new object[] { abook.Name + ".pdf", fileInfo.Length });
                                     }
                                 }
                                 else
@@ -498,19 +493,19 @@ namespace BackupInfoParse
                         XmlAttribute node_item_filepath_att = doc.CreateAttribute("length");
                         // The path defaults to the iOS form under /Documents. The Android branch
                         // below replaces both it and the copy target.
-                        string filepath_relative = string.Format("/Documents/{0}", (string)bookInformation[0]);
+                        string filepath_relative = string.Format("/Documents/{0}", bookInformation[0]);
                         // A new braced GUID per book gives each copy its own folder, so books with
                         // the same file name don't collide. It also means the folder differs on
                         // every run.
                         string pcEbookPath = "{" + Guid.NewGuid().ToString() + "}";
                         // Example: a book a.pdf goes to <target>\AbeEBook\{guid}\Documents\a.pdf.
-                        string destPath = Path.Combine(targetDirectoryPath, string.Format("AbeEBook\\{0}\\Documents\\{1}", pcEbookPath, (string)bookInformation[0]));
+                        string destPath = Path.Combine(targetDirectoryPath, string.Format("AbeEBook\\{0}\\Documents\\{1}", pcEbookPath, bookInformation[0]));
                         if (info.PhoneCategory == LibPhoneCategory.Android)
                         {
-                            filepath_relative = string.Format("/storage/emulated/0/91PandaReader/{0}", (string)bookInformation[0]);
+                            filepath_relative = string.Format("/storage/emulated/0/91PandaReader/{0}", bookInformation[0]);
                             // The inner format starts with a backslash, so the combined text holds
                             // a double backslash. Windows path handling usually accepts this.
-                            destPath = Path.Combine(targetDirectoryPath, string.Format("AbeEBook\\{0}\\{1}", pcEbookPath, string.Format("\\storage\\emulated\\0\\91PandaReader\\{0}", (string)bookInformation[0])));
+                            destPath = Path.Combine(targetDirectoryPath, string.Format("AbeEBook\\{0}\\{1}", pcEbookPath, string.Format("\\storage\\emulated\\0\\91PandaReader\\{0}", bookInformation[0])));
                         }
                         node_item_filepath_att.Value = GetUTF8StringLength(filepath_relative);
                         node_item_filepathdata.Attributes.Append(node_item_filepath_att);
@@ -550,10 +545,7 @@ namespace BackupInfoParse
                         // has.
                         node_item_length_att.Value = "8";
                         node_item_lengthdata.Attributes.Append(node_item_length_att);
-                        // This unboxing works only because index 1 was stored as a long, which
-                        // FileInfo.Length is. Storing an int there would throw
-                        // InvalidCastException.
-                        node_item_lengthdata.InnerText = ((long)bookInformation[1]).ToString();
+                        node_item_lengthdata.InnerText = bookInformation[1].ToString();
                         node_item_length.AppendChild(node_item_lengthdata);
                         node_item_info.AppendChild(node_item_length);
 
@@ -575,8 +567,8 @@ namespace BackupInfoParse
                     // The old file is deleted and then appended to, so this amounts to a full
                     // rewrite without a byte order mark.
                     if (File.Exists(filepath)) File.Delete(filepath);
-                    UTF8Encoding n = new UTF8Encoding(false);
-                    File.AppendAllText(filepath, doc.InnerXml, n);
+                    UTF8Encoding utf8 = new UTF8Encoding(false);
+                    File.AppendAllText(filepath, doc.InnerXml, utf8);
                 }
 
             }
@@ -645,21 +637,21 @@ namespace BackupInfoParse
                         node_item_Id.AppendChild(node_item_Iddata);
                         node_item_info.AppendChild(node_item_Id);
 
-                        XmlElement node_item_duration = doc.CreateElement("item");
-                        XmlElement node_item_durationindex = doc.CreateElement("index");
-                        node_item_durationindex.InnerText = "2";
-                        node_item_duration.AppendChild(node_item_durationindex);
-                        XmlElement node_item_durationtype = doc.CreateElement("type");
-                        node_item_durationtype.InnerText = "STRING";
-                        node_item_duration.AppendChild(node_item_durationtype);
-                        XmlElement node_item_durationdata = doc.CreateElement("data");
-                        XmlAttribute node_item_duration_att = doc.CreateAttribute("length");
+                        XmlElement node_item_number = doc.CreateElement("item");
+                        XmlElement node_item_numberindex = doc.CreateElement("index");
+                        node_item_numberindex.InnerText = "2";
+                        node_item_number.AppendChild(node_item_numberindex);
+                        XmlElement node_item_numbertype = doc.CreateElement("type");
+                        node_item_numbertype.InnerText = "STRING";
+                        node_item_number.AppendChild(node_item_numbertype);
+                        XmlElement node_item_numberdata = doc.CreateElement("data");
+                        XmlAttribute node_item_number_att = doc.CreateAttribute("length");
                         // Field 2 holds the phone number as a string, with its UTF-8 byte length.
-                        node_item_duration_att.Value = GetUTF8StringLength(info.Number);
-                        node_item_durationdata.Attributes.Append(node_item_duration_att);
-                        node_item_durationdata.InnerText = info.Number.ToString();
-                        node_item_duration.AppendChild(node_item_durationdata);
-                        node_item_info.AppendChild(node_item_duration);
+                        node_item_number_att.Value = GetUTF8StringLength(info.Number);
+                        node_item_numberdata.Attributes.Append(node_item_number_att);
+                        node_item_numberdata.InnerText = info.Number;
+                        node_item_number.AppendChild(node_item_numberdata);
+                        node_item_info.AppendChild(node_item_number);
 
                         XmlElement node_item_startTime = doc.CreateElement("item");
                         XmlElement node_item_startTimeindex = doc.CreateElement("index");
@@ -716,21 +708,21 @@ namespace BackupInfoParse
                         node_item_type1.AppendChild(node_item_typedata);
                         node_item_info.AppendChild(node_item_type1);
 
-                        XmlElement node_item_duration1 = doc.CreateElement("item");
-                        XmlElement node_item_durationindex1 = doc.CreateElement("index");
-                        node_item_durationindex1.InnerText = "5";
-                        node_item_duration1.AppendChild(node_item_durationindex1);
-                        XmlElement node_item_durationtype1 = doc.CreateElement("type");
-                        node_item_durationtype1.InnerText = "INT64";
-                        node_item_duration1.AppendChild(node_item_durationtype1);
-                        XmlElement node_item_durationdata1 = doc.CreateElement("data");
-                        XmlAttribute node_item_durationdata_att = doc.CreateAttribute("length");
-                        node_item_durationdata_att.Value = "8";
-                        node_item_durationdata1.Attributes.Append(node_item_durationdata_att);
+                        XmlElement node_item_duration = doc.CreateElement("item");
+                        XmlElement node_item_durationindex = doc.CreateElement("index");
+                        node_item_durationindex.InnerText = "5";
+                        node_item_duration.AppendChild(node_item_durationindex);
+                        XmlElement node_item_durationtype = doc.CreateElement("type");
+                        node_item_durationtype.InnerText = "INT64";
+                        node_item_duration.AppendChild(node_item_durationtype);
+                        XmlElement node_item_durationdata = doc.CreateElement("data");
+                        XmlAttribute node_item_duration_att = doc.CreateAttribute("length");
+                        node_item_duration_att.Value = "8";
+                        node_item_durationdata.Attributes.Append(node_item_duration_att);
                         // The duration is truncated to whole seconds, so 90.9 s is written as 90.
-                        node_item_durationdata1.InnerText = ((long)info.Duration.TotalSeconds).ToString();
-                        node_item_duration1.AppendChild(node_item_durationdata1);
-                        node_item_info.AppendChild(node_item_duration1);
+                        node_item_durationdata.InnerText = ((long)info.Duration.TotalSeconds).ToString();
+                        node_item_duration.AppendChild(node_item_durationdata);
+                        node_item_info.AppendChild(node_item_duration);
 
                         XmlElement node_item_inOut1 = doc.CreateElement("item");
                         XmlElement node_item_typeindex1 = doc.CreateElement("index");
@@ -756,8 +748,8 @@ namespace BackupInfoParse
                     // call.dat is fully replaced on each run, in the same way as app.dat.
                     string filepath = Path.Combine(destDirectoryPath, "call.dat");
                     if (File.Exists(filepath)) File.Delete(filepath);
-                    UTF8Encoding n = new UTF8Encoding(false);
-                    File.AppendAllText(filepath, doc.InnerXml, n);
+                    UTF8Encoding utf8 = new UTF8Encoding(false);
+                    File.AppendAllText(filepath, doc.InnerXml, utf8);
                 }
             }
         }
