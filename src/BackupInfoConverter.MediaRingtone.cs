@@ -387,22 +387,21 @@ namespace BackupInfoParse
                         filePathData.InnerText = extendPath;
                         itemfilePath.AppendChild(filePathData);
 
-                        XmlElement itemfileSize = doc.CreateElement("item");
-                        itemArrayItems.AppendChild(itemfileSize);
-                        XmlElement fileSizeIndex = doc.CreateElement("index");
-                        fileSizeIndex.InnerText = "6";
-                        itemfileSize.AppendChild(fileSizeIndex);
-                        XmlElement fileSizeIndexType = doc.CreateElement("type");
-                        fileSizeIndexType.InnerText = "INT";
-                        itemfileSize.AppendChild(fileSizeIndexType);
-                        XmlElement fileSizeIndexData = doc.CreateElement("data");
-                        XmlAttribute fileSizeAttr1 = doc.CreateAttribute("length");
-                        fileSizeAttr1.Value = "4";
-                        fileSizeIndexData.Attributes.Append(fileSizeAttr1);
-                        // The entry at index 6 carries the type number n again, with length "4",
-                        // rather than a file size.
-                        fileSizeIndexData.InnerText = n.ToString();
-                        itemfileSize.AppendChild(fileSizeIndexData);
+                        XmlElement itemRingType = doc.CreateElement("item");
+                        itemArrayItems.AppendChild(itemRingType);
+                        XmlElement ringTypeIndex = doc.CreateElement("index");
+                        ringTypeIndex.InnerText = "6";
+                        itemRingType.AppendChild(ringTypeIndex);
+                        XmlElement ringTypeType = doc.CreateElement("type");
+                        ringTypeType.InnerText = "INT";
+                        itemRingType.AppendChild(ringTypeType);
+                        XmlElement ringTypeData = doc.CreateElement("data");
+                        XmlAttribute ringTypeAttr1 = doc.CreateAttribute("length");
+                        ringTypeAttr1.Value = "4";
+                        ringTypeData.Attributes.Append(ringTypeAttr1);
+                        // The entry at index 6 carries the type number n again, with length "4".
+                        ringTypeData.InnerText = n.ToString();
+                        itemRingType.AppendChild(ringTypeData);
 
                         XmlElement itemfileTitle = doc.CreateElement("item");
                         itemArrayItems.AppendChild(itemfileTitle);
@@ -420,18 +419,18 @@ namespace BackupInfoParse
                         fileTitleData.InnerText = Path.GetFileNameWithoutExtension(basicRestorePath);
                         itemfileTitle.AppendChild(fileTitleData);
 
-                        XmlElement itemfilefileSize = doc.CreateElement("item");
-                        itemArrayItems.AppendChild(itemfilefileSize);
-                        XmlElement filefileSizeIndex = doc.CreateElement("index");
-                        filefileSizeIndex.InnerText = "8";
-                        itemfilefileSize.AppendChild(filefileSizeIndex);
-                        XmlElement filefileSizeIndexType = doc.CreateElement("type");
-                        filefileSizeIndexType.InnerText = "INT64";
-                        itemfilefileSize.AppendChild(filefileSizeIndexType);
-                        XmlElement filefileSizeIndexData = doc.CreateElement("data");
-                        XmlAttribute filefileSizeAttr1 = doc.CreateAttribute("length");
-                        filefileSizeIndexData.Attributes.Append(filefileSizeAttr1);
-                        itemfilefileSize.AppendChild(filefileSizeIndexData);
+                        XmlElement itemfileSize = doc.CreateElement("item");
+                        itemArrayItems.AppendChild(itemfileSize);
+                        XmlElement fileSizeIndex = doc.CreateElement("index");
+                        fileSizeIndex.InnerText = "8";
+                        itemfileSize.AppendChild(fileSizeIndex);
+                        XmlElement fileSizeIndexType = doc.CreateElement("type");
+                        fileSizeIndexType.InnerText = "INT64";
+                        itemfileSize.AppendChild(fileSizeIndexType);
+                        XmlElement fileSizeIndexData = doc.CreateElement("data");
+                        XmlAttribute fileSizeAttr1 = doc.CreateAttribute("length");
+                        fileSizeIndexData.Attributes.Append(fileSizeAttr1);
+                        itemfileSize.AppendChild(fileSizeIndexData);
                     }
                 }
             }

@@ -188,9 +188,9 @@ namespace BackupInfoParse
         {
             if (File.Exists(sourceFileName))
             {
-                using (var fileStream = new FileStream(sourceFileName, FileMode.Open))
+                using (var sourceStream = new FileStream(sourceFileName, FileMode.Open))
                 {
-                    using (var fileStream2 = new FileStream(destFileName, FileMode.Create))
+                    using (var destStream = new FileStream(destFileName, FileMode.Create))
                     {
                         try
                         {
@@ -198,18 +198,18 @@ namespace BackupInfoParse
                             var bytesRead = 0;
                             while (true)
                             {
-                                bytesRead = fileStream.Read(buff, 0, buff.Length);
+                                bytesRead = sourceStream.Read(buff, 0, buff.Length);
                                 // Read returns 0 only at end of stream, which ends the loop.
                                 if (bytesRead <= 0)
                                 {
                                     break;
                                 }
-                                fileStream2.Write(buff, 0, bytesRead);
+                                destStream.Write(buff, 0, bytesRead);
                             }
                         }
                         catch
                         {
-                            fileStream2.Dispose();
+                            destStream.Dispose();
                             File.Delete(destFileName);
                             throw;
                         }
@@ -294,7 +294,7 @@ namespace BackupInfoParse
 
             data = generalDoc.CreateElement("data");
             datalength = generalDoc.CreateAttribute("length");
-            datalength.Value = "0".ToString();
+            datalength.Value = "0";
             data.Attributes.Append(datalength);
             data.InnerText = "";
             backupitem.AppendChild(data);
@@ -313,7 +313,7 @@ namespace BackupInfoParse
 
             data = generalDoc.CreateElement("data");
             datalength = generalDoc.CreateAttribute("length");
-            datalength.Value = "0".ToString();
+            datalength.Value = "0";
             data.Attributes.Append(datalength);
             data.InnerText = "";
             backupitem.AppendChild(data);
@@ -411,7 +411,7 @@ namespace BackupInfoParse
             data = generalDoc.CreateElement("data");
             datalength = generalDoc.CreateAttribute("length");
             // The length 2 matches the two ASCII bytes of the text below.
-            datalength.Value = "2".ToString();
+            datalength.Value = "2";
             data.Attributes.Append(datalength);
             data.InnerText = "CN";
             backupitem.AppendChild(data);
@@ -445,44 +445,44 @@ namespace BackupInfoParse
                 {
                     // Each exported category becomes one STRUCT (index 9) holding its code (index
                     // 10), its folder (index 11) and its item count (index 15).
-                    var category1 = generalDoc.CreateElement("item");//ninth backupitem property
+                    var categoryItem = generalDoc.CreateElement("item");//ninth backupitem property
 
-                    var index1 = generalDoc.CreateElement("index");
-                    index1.InnerText = "9";
-                    category1.AppendChild(index1);
+                    var categoryIndex = generalDoc.CreateElement("index");
+                    categoryIndex.InnerText = "9";
+                    categoryItem.AppendChild(categoryIndex);
 
-                    var type1 = generalDoc.CreateElement("type");
-                    type1.InnerText = "STRUCT";
-                    category1.AppendChild(type1);
+                    var categoryType = generalDoc.CreateElement("type");
+                    categoryType.InnerText = "STRUCT";
+                    categoryItem.AppendChild(categoryType);
 
                     var backupitemlist = generalDoc.CreateElement("items");
                     //third backupitems
 
-                    var backupitem3 = generalDoc.CreateElement("item");//4-first backupitem property
+                    var field = generalDoc.CreateElement("item");//4-first backupitem property
 
-                    var index3 = generalDoc.CreateElement("index");
-                    index3.InnerText = "10";
-                    backupitem3.AppendChild(index3);
+                    var fieldIndex = generalDoc.CreateElement("index");
+                    fieldIndex.InnerText = "10";
+                    field.AppendChild(fieldIndex);
 
-                    var type3 = generalDoc.CreateElement("type");
-                    type3.InnerText = "INT";
-                    backupitem3.AppendChild(type3);
+                    var fieldType = generalDoc.CreateElement("type");
+                    fieldType.InnerText = "INT";
+                    field.AppendChild(fieldType);
 
-                    var data3 = generalDoc.CreateElement("data");
-                    var datalength3 = generalDoc.CreateAttribute("length");
-                    datalength3.Value = "4";
-                    data3.Attributes.Append(datalength3);
+                    var fieldData = generalDoc.CreateElement("data");
+                    var fieldLength = generalDoc.CreateAttribute("length");
+                    fieldLength.Value = "4";
+                    fieldData.Attributes.Append(fieldLength);
                     if (item.BackupRestoreModule == BackupRestoreModule.AddressBook)
                     {
-                        data3.InnerText = "11";
+                        fieldData.InnerText = "11";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Application)
                     {
-                        data3.InnerText = "31";
+                        fieldData.InnerText = "31";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Books)
                     {
-                        data3.InnerText = "51";
+                        fieldData.InnerText = "51";
                         // The adjustment is subtracted only when the result stays above zero. For
                         // example, 10 with an adjustment of 3 becomes 7, while 3 with an
                         // adjustment of 3 stays 3. The item itself is changed, so writing the info
@@ -494,19 +494,19 @@ namespace BackupInfoParse
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.CallHistory)
                     {
-                        data3.InnerText = "14";
+                        fieldData.InnerText = "14";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Media)
                     {
-                        data3.InnerText = "21";
+                        fieldData.InnerText = "21";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Note)
                     {
-                        data3.InnerText = "42";
+                        fieldData.InnerText = "42";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Photo)
                     {
-                        data3.InnerText = "24";
+                        fieldData.InnerText = "24";
                         // Same rule as for books: the adjusted count must stay positive, or the
                         // original count is kept.
                         if (modelAdjustCount.ContainsKey(24) && item.CountNum - modelAdjustCount[24] > 0)
@@ -516,69 +516,69 @@ namespace BackupInfoParse
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Ring)
                     {
-                        data3.InnerText = "23";
+                        fieldData.InnerText = "23";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.SMS)
                     {
-                        data3.InnerText = "12";
+                        fieldData.InnerText = "12";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.Themes)
                     {
-                        data3.InnerText = "53";
+                        fieldData.InnerText = "53";
                     }
                     else if (item.BackupRestoreModule == BackupRestoreModule.WallPaper)
                     {
-                        data3.InnerText = "44";
+                        fieldData.InnerText = "44";
                     }
-                    backupitem3.AppendChild(data3);
+                    field.AppendChild(fieldData);
 
-                    backupitemlist.AppendChild(backupitem3);
+                    backupitemlist.AppendChild(field);
 
-                    backupitem3 = generalDoc.CreateElement("item");//4-second backupitem property
+                    field = generalDoc.CreateElement("item");//4-second backupitem property
 
-                    index3 = generalDoc.CreateElement("index");
-                    index3.InnerText = "11";
-                    backupitem3.AppendChild(index3);
+                    fieldIndex = generalDoc.CreateElement("index");
+                    fieldIndex.InnerText = "11";
+                    field.AppendChild(fieldIndex);
 
-                    type3 = generalDoc.CreateElement("type");
-                    type3.InnerText = "STRING";
-                    backupitem3.AppendChild(type3);
+                    fieldType = generalDoc.CreateElement("type");
+                    fieldType.InnerText = "STRING";
+                    field.AppendChild(fieldType);
 
-                    data3 = generalDoc.CreateElement("data");
-                    datalength3 = generalDoc.CreateAttribute("length");
+                    fieldData = generalDoc.CreateElement("data");
+                    fieldLength = generalDoc.CreateAttribute("length");
                     // This is the parent of the temporary folder, which is V5BackupDictoryPath
                     // without its trailing backslash. For example, "D:\B\" plus "x_tmp" gives
                     // "D:\B". The length is taken from the exact same substring that is written as
                     // the text.
-                    datalength3.Value = GetUTF8StringLength(destDirectoryPath.Substring(0, destDirectoryPath.LastIndexOf(@"\")));
-                    data3.Attributes.Append(datalength3);
-                    data3.InnerText = destDirectoryPath.Substring(0, destDirectoryPath.LastIndexOf(@"\"));
-                    backupitem3.AppendChild(data3);
+                    fieldLength.Value = GetUTF8StringLength(destDirectoryPath.Substring(0, destDirectoryPath.LastIndexOf(@"\")));
+                    fieldData.Attributes.Append(fieldLength);
+                    fieldData.InnerText = destDirectoryPath.Substring(0, destDirectoryPath.LastIndexOf(@"\"));
+                    field.AppendChild(fieldData);
 
-                    backupitemlist.AppendChild(backupitem3);
+                    backupitemlist.AppendChild(field);
 
-                    backupitem3 = generalDoc.CreateElement("item");//4-third backupitem property
+                    field = generalDoc.CreateElement("item");//4-third backupitem property
 
-                    index3 = generalDoc.CreateElement("index");
-                    index3.InnerText = "15";
-                    backupitem3.AppendChild(index3);
+                    fieldIndex = generalDoc.CreateElement("index");
+                    fieldIndex.InnerText = "15";
+                    field.AppendChild(fieldIndex);
 
-                    type3 = generalDoc.CreateElement("type");
-                    type3.InnerText = "INT";
-                    backupitem3.AppendChild(type3);
+                    fieldType = generalDoc.CreateElement("type");
+                    fieldType.InnerText = "INT";
+                    field.AppendChild(fieldType);
 
-                    data3 = generalDoc.CreateElement("data");
-                    datalength3 = generalDoc.CreateAttribute("length");
-                    datalength3.Value = "4";
-                    data3.Attributes.Append(datalength3);
-                    data3.InnerText = item.CountNum.ToString();
-                    backupitem3.AppendChild(data3);
+                    fieldData = generalDoc.CreateElement("data");
+                    fieldLength = generalDoc.CreateAttribute("length");
+                    fieldLength.Value = "4";
+                    fieldData.Attributes.Append(fieldLength);
+                    fieldData.InnerText = item.CountNum.ToString();
+                    field.AppendChild(fieldData);
 
-                    backupitemlist.AppendChild(backupitem3);
+                    backupitemlist.AppendChild(field);
 
-                    category1.AppendChild(backupitemlist);
+                    categoryItem.AppendChild(backupitemlist);
 
-                    secondBackupitems.AppendChild(category1);
+                    secondBackupitems.AppendChild(categoryItem);
 
                 }
             }
