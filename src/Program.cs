@@ -41,11 +41,11 @@ namespace BackupInfoParse
 
             try
             {
-                Process[] tools = Process.GetProcessesByName("91Assist");
-                if (tools != null && tools.Length > 0)
+                Process[] hostProcesses = Process.GetProcessesByName("91Assist");
+                if (hostProcesses != null && hostProcesses.Length > 0)
                 {
-                    IntPtr botHandle = ImportFromDLL.FindWindow("91Helper_112233445566778899", null);
-                    if (botHandle != IntPtr.Zero)
+                    IntPtr hostWindow = ImportFromDLL.FindWindow("91Helper_112233445566778899", null);
+                    if (hostWindow != IntPtr.Zero)
                     {
                         string sendMsg = string.Empty;
                         if (fileName == "backup.info")
@@ -73,8 +73,7 @@ namespace BackupInfoParse
                             {
                             }
                         }
-                        int hresult = 0;
-                        hresult = ImportFromDLL.SendMessage(botHandle, 12, 7, sendMsg);
+                        int hresult = ImportFromDLL.SendMessage(hostWindow, 12, 7, sendMsg);
                         LogManager.LogMsg(string.Format("Sent msg result is {0}", hresult));
                         LogManager.LogMsg(string.Format("Sent msg string is {0}", sendMsg));
                     }

@@ -45,20 +45,19 @@ namespace BackupInfoParse.Helper
 
         internal static T Deserialize<T>(string file)
         {
-            T obj = default(T);
+            T result = default(T);
 
             Stream stream = null;
             try
             {
                 IFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new CallHistoryBinder();
-                FileStream stream2 = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
-                stream = stream2;
-                using (stream2)
+                stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
+                using (stream)
                 {
                     try
                     {
-                        obj = (T)formatter.Deserialize(stream);
+                        result = (T)formatter.Deserialize(stream);
                     }
                     catch (Exception)
                     {
@@ -75,7 +74,7 @@ namespace BackupInfoParse.Helper
                     stream.Close();
                 }
             }
-            return obj;
+            return result;
         }
 
         private sealed class CallHistoryBinder : SerializationBinder
@@ -144,8 +143,7 @@ namespace BackupInfoParse.Helper
         {
             get
             {
-                int temp = mEndTime.CompareTo(mStartTime);
-                if (temp == -1)
+                if (mEndTime.CompareTo(mStartTime) == -1)
                 {
                     mEndTime = mStartTime;
                 }

@@ -54,24 +54,24 @@ namespace BackupInfoParse.Helper
       // digits.
       if (tel[0] == '+')
         tel = StringFormatHelper.ndTrimStart(tel, StringFormatHelper.NumberFilter.ToArray());
-      string str1 = "";
+      string digits = "";
       for (int index = 0; index < tel.Length; ++index)
       {
         char ch = tel[index];
         if (ch >= '0' && ch <= '9')
-          str1 += ch;
+          digits += ch;
       }
       if (TrimPrefixion)
       {
-        string str2 = str1;
+        string allDigits = digits;
         // Only the first listed prefix that matches is removed.
-        str1 = StringFormatHelper.ndTrimStart(str1, "12593", "17909", "79458", "11618", "197202", "12591", "17911", "17951", "17996", "11808", "10131", "10193", "12520");
+        digits = StringFormatHelper.ndTrimStart(digits, "12593", "17909", "79458", "11618", "197202", "12591", "17911", "17951", "17996", "11808", "10131", "10193", "12520");
         // If the number was only a prefix, stripping would leave it empty, so the digits are kept
         // instead.
-        if (string.IsNullOrEmpty(str1))
-          str1 = str2;
+        if (string.IsNullOrEmpty(digits))
+          digits = allDigits;
       }
-      return str1.Trim();
+      return digits.Trim();
     }
 
     public static string PhoneNumberFormat(string tel)
