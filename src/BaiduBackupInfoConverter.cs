@@ -557,7 +557,7 @@ namespace BackupInfoParse
             dataElem = xmlDoc.CreateElement("data");
 
             lengthElem = xmlDoc.CreateAttribute("length");
-            lengthElem.Value = "0".ToString();
+            lengthElem.Value = "0";
             dataElem.Attributes.Append(lengthElem);
 
             dataElem.InnerText = "";
@@ -582,7 +582,7 @@ namespace BackupInfoParse
             dataElem = xmlDoc.CreateElement("data");
 
             lengthElem = xmlDoc.CreateAttribute("length");
-            lengthElem.Value = "0".ToString();
+            lengthElem.Value = "0";
             dataElem.Attributes.Append(lengthElem);
 
             dataElem.InnerText = "";
@@ -707,7 +707,7 @@ namespace BackupInfoParse
             dataElem = xmlDoc.CreateElement("data");
 
             lengthElem = xmlDoc.CreateAttribute("length");
-            lengthElem.Value = "2".ToString();
+            lengthElem.Value = "2";
             dataElem.Attributes.Append(lengthElem);
 
             dataElem.InnerText = "CN";
@@ -3039,19 +3039,19 @@ namespace BackupInfoParse
 
                             length_2 = xmlDoc.CreateAttribute("length");
 
-                            int k = -1;
+                            int dateType = -1;
                             if (dateEvent is IOSDateEvent)
                             {
                                 switch((dateEvent as IOSDateEvent).Kind)
                                 {
                                     case IOSDateKind.Anniversary:
-                                        k = 4;
+                                        dateType = 4;
                                         break;
                                     case IOSDateKind.Other:
-                                        k = 1;
+                                        dateType = 1;
                                         break;
                                     case IOSDateKind.Custom:
-                                        k = 0;
+                                        dateType = 0;
                                         break;
                                 }
                             }
@@ -3059,7 +3059,7 @@ namespace BackupInfoParse
                             length_2.Value = "4";
                             data_2.Attributes.Append(length_2);
 
-                            data_2.InnerText = k.ToString();
+                            data_2.InnerText = dateType.ToString();
                             item_2.AppendChild(data_2);
 
                             aItems.AppendChild(item_2);
@@ -3108,16 +3108,16 @@ namespace BackupInfoParse
 
                             length_2 = xmlDoc.CreateAttribute("length");
 
-                            string k2 = string.Empty;
+                            string dateKey = string.Empty;
                             if (dateEvent is IOSDateEvent)
                             {
-                                k2 = (dateEvent as IOSDateEvent).Key;
+                                dateKey = (dateEvent as IOSDateEvent).Key;
                             }
 
-                            length_2.Value = GetUTF8StringLength(k2);
+                            length_2.Value = GetUTF8StringLength(dateKey);
                             data_2.Attributes.Append(length_2);
 
-                            data_2.InnerText = k2;
+                            data_2.InnerText = dateKey;
                             item_2.AppendChild(data_2);
 
                             aItems.AppendChild(item_2);
@@ -3523,8 +3523,8 @@ namespace BackupInfoParse
                     lengthElem_2.Value = "8";
                     dataElem_2.Attributes.Append(lengthElem_2);
                     info.StartTime = info.StartTime.ToUniversalTime();
-                    TimeSpan tse = info.StartTime - new DateTime(1970, 1, 1);
-                    long timeLong = (long)tse.TotalSeconds;
+                    TimeSpan sinceEpoch = info.StartTime - new DateTime(1970, 1, 1);
+                    long timeLong = (long)sinceEpoch.TotalSeconds;
 
 
                     dataElem_2.InnerText = timeLong.ToString();

@@ -157,7 +157,7 @@ namespace BackupInfoParse.Helper
             // card.
             if (!string.IsNullOrEmpty(cardTool.Category))
             {
-                string[] categrgorys = cardTool.Category.Split(',');               
+                string[] categories = cardTool.Category.Split(',');               
             }
 
             if (cardTool.Photo != null)
