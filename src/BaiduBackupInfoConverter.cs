@@ -3322,34 +3322,34 @@ namespace BackupInfoParse
                     lengthElem_2.Value = "4";
                     dataElem_2.Attributes.Append(lengthElem_2);
 
-                    int readDataElem = 1;
-                    if (info.Type == 3)
+                    int smsType = 1;
+                    if (info.Type == (int)SmsCollectionTypes.DRAFT)
                     {
-                        readDataElem = 3;
+                        smsType = 3;
                     }
-                    else if (info.Type == 5)
+                    else if (info.Type == (int)SmsCollectionTypes.FAILED)
                     {
-                        readDataElem = 5;
+                        smsType = 5;
                     }
-                    else if (info.Type == 1)
+                    else if (info.Type == (int)SmsCollectionTypes.INBOX)
                     {
-                        readDataElem = 1;//inbox
+                        smsType = 1;//inbox
                     }
-                    else if (info.Type == 4)
+                    else if (info.Type == (int)SmsCollectionTypes.OUTBOX)
                     {
-                        readDataElem = 4;
+                        smsType = 4;
                     }
-                    else if (info.Type == 2)
+                    else if (info.Type == (int)SmsCollectionTypes.SENT)
                     {
-                        readDataElem = 2;//sent
+                        smsType = 2;//sent
                     }
                     else
                     {
-                        readDataElem = 8;
+                        smsType = 8;
                     }
 
 
-                    dataElem_2.InnerText = readDataElem.ToString();
+                    dataElem_2.InnerText = smsType.ToString();
                     itemElem_2.AppendChild(dataElem_2);
 
                     itemsElem_1.AppendChild(itemElem_2);
