@@ -15,29 +15,27 @@ namespace BackupInfoParse.Helper
             List<IContactPerson> rlt = new List<IContactPerson>();
             if (!string.IsNullOrEmpty(file) && File.Exists(file) && Path.GetExtension(file).ToLower() == ".vcf")
             {
-                List<vCardEx> card = new List<vCardEx>();
-
-                card = vCardCollection.FromFile(file);
-                if (card == null || card.Count == 0)
+                List<vCardEx> cards = vCardCollection.FromFile(file);
+                if (cards == null || cards.Count == 0)
                 {
-                    card = vCardCollection.FromFile(file, BackupRestoreInfo.pKey, BackupRestoreInfo.iKey);
+                    cards = vCardCollection.FromFile(file, BackupRestoreInfo.pKey, BackupRestoreInfo.iKey);
                 }
-                if (card != null && card.Count > 0)
+                if (cards != null && cards.Count > 0)
                 {
                     IContactPerson person = null;
-                    foreach (vCardEx value in card)
+                    foreach (vCardEx card in cards)
                     {
                         person = null;
                         if (info.PhoneCategory == LibPhoneCategory.Android)
                         {
                             VcardConverter converter = new AndroidVcardConverter();
-                            person = converter.BuildContactFromvCard(value);
+                            person = converter.BuildContactFromvCard(card);
                         }
 
                         else if (info.PhoneCategory == LibPhoneCategory.iOS)
                         {
                             VcardConverter converter = new IOSVcardConverter();
-                            person = converter.BuildContactFromvCard(value);
+                            person = converter.BuildContactFromvCard(card);
                         }
 
                         if (person != null)

@@ -67,7 +67,7 @@ namespace BackupInfoParse.Helper
                                     iBooksBookInfo iBooksbookInfo = new iBooksBookInfo();
                                     if (keyValueDictionary.ContainsKey("Path"))
                                     {
-                                        iBooksbookInfo.Path = Convert.ToString(keyValueDictionary["Path"]);
+                                        iBooksbookInfo.Path = keyValueDictionary["Path"];
                                         // The extension keeps its dot, e.g. "books/a.PDF" gives
                                         // ".PDF"; the comparison below ignores case, and any other
                                         // extension, including none, counts as EPUB.
@@ -84,37 +84,37 @@ namespace BackupInfoParse.Helper
 
                                     if (keyValueDictionary.ContainsKey("Name"))
                                     {
-                                        iBooksbookInfo.Name = Convert.ToString(keyValueDictionary["Name"]);
+                                        iBooksbookInfo.Name = keyValueDictionary["Name"];
                                     }
                                     
                                     if (keyValueDictionary.ContainsKey("Sort Name"))
                                     {
-                                        iBooksbookInfo.SortName = Convert.ToString(keyValueDictionary["Sort Name"]);
+                                        iBooksbookInfo.SortName = keyValueDictionary["Sort Name"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Artist"))
                                     {
-                                        iBooksbookInfo.Artist = Convert.ToString(keyValueDictionary["Artist"]);
+                                        iBooksbookInfo.Artist = keyValueDictionary["Artist"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Sort Artist"))
                                     {
-                                        iBooksbookInfo.SortArtist = Convert.ToString(keyValueDictionary["Sort Artist"]);
+                                        iBooksbookInfo.SortArtist = keyValueDictionary["Sort Artist"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Genre"))
                                     {
-                                        iBooksbookInfo.Genre = Convert.ToString(keyValueDictionary["Genre"]);
+                                        iBooksbookInfo.Genre = keyValueDictionary["Genre"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Persistent ID"))
                                     {
-                                        iBooksbookInfo.PersistentID = Convert.ToString(keyValueDictionary["Persistent ID"]);
+                                        iBooksbookInfo.PersistentID = keyValueDictionary["Persistent ID"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Item ID"))
                                     {
-                                        iBooksbookInfo.ItemID = Convert.ToString(keyValueDictionary["Item ID"]);
+                                        iBooksbookInfo.ItemID = keyValueDictionary["Item ID"];
                                     }
 
                                     // An unparsable date leaves ReleaseDate at its default, the
@@ -122,7 +122,7 @@ namespace BackupInfoParse.Helper
                                     if (keyValueDictionary.ContainsKey("Release Date"))
                                     {
                                         DateTime tempDate = DateTime.MinValue;
-                                        if (DateTime.TryParse(Convert.ToString(keyValueDictionary["Release Date"]), out tempDate))
+                                        if (DateTime.TryParse(keyValueDictionary["Release Date"], out tempDate))
                                         {
                                             iBooksbookInfo.ReleaseDate = tempDate;
                                         }
@@ -130,12 +130,12 @@ namespace BackupInfoParse.Helper
 
                                     if (keyValueDictionary.ContainsKey("Album"))
                                     {
-                                        iBooksbookInfo.Album = Convert.ToString(keyValueDictionary["Album"]);
+                                        iBooksbookInfo.Album = keyValueDictionary["Album"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Package Hash"))
                                     {
-                                        iBooksbookInfo.PackageHash = Convert.ToString(keyValueDictionary["Package Hash"]);
+                                        iBooksbookInfo.PackageHash = keyValueDictionary["Package Hash"];
                                     }
 
                                     // bool.TryParse accepts only "True" or "False" in any case;
@@ -143,7 +143,7 @@ namespace BackupInfoParse.Helper
                                     if (keyValueDictionary.ContainsKey("Has Artwork"))
                                     {
                                         bool tempBoolVal = false;
-                                        if (bool.TryParse(Convert.ToString(keyValueDictionary["Has Artwork"]), out tempBoolVal))
+                                        if (bool.TryParse(keyValueDictionary["Has Artwork"], out tempBoolVal))
                                         {
                                             iBooksbookInfo.HasArtwork = tempBoolVal;
                                         }
@@ -151,22 +151,22 @@ namespace BackupInfoParse.Helper
 
                                     if (keyValueDictionary.ContainsKey("Publisher Unique ID"))
                                     {
-                                        iBooksbookInfo.PublisherUniqueID = Convert.ToString(keyValueDictionary["Publisher Unique ID"]);
+                                        iBooksbookInfo.PublisherUniqueID = keyValueDictionary["Publisher Unique ID"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Unique ID"))
                                     {
-                                        iBooksbookInfo.UniqueID = Convert.ToString(keyValueDictionary["Unique ID"]);
+                                        iBooksbookInfo.UniqueID = keyValueDictionary["Unique ID"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Cover Path"))
                                     {
-                                        iBooksbookInfo.CoverPath = Convert.ToString(keyValueDictionary["Cover Path"]);
+                                        iBooksbookInfo.CoverPath = keyValueDictionary["Cover Path"];
                                     }
 
                                     if (keyValueDictionary.ContainsKey("Cover Hash"))
                                     {
-                                        iBooksbookInfo.CoverHash = Convert.ToString(keyValueDictionary["Cover Hash"]);
+                                        iBooksbookInfo.CoverHash = keyValueDictionary["Cover Hash"];
                                     }
 
                                     // Unlike the other flag, Convert.ToBoolean throws
