@@ -75,8 +75,7 @@ namespace BackupInfoParse.Helper
                 contact.Name.GivenName = contact.Name.DisplayName.Substring(contact.Name.FamilyName.Length, contact.Name.DisplayName.Length - contact.Name.FamilyName.Length).TrimStart();
             }
             contact.CustomRingtone = cardTool.CustomRingtone;
-            string category = cardTool.Category;
-            BuildGroupFromVCard(contact, category);
+            BuildGroupFromVCard(contact, cardTool.Category);
             // This organization comes from the single ORG value; BuildOrgForContact later appends
             // more entries from Organizations, so one company can appear twice.
             if (!string.IsNullOrEmpty(cardTool.Organization) || !string.IsNullOrEmpty(cardTool.Department))
@@ -99,7 +98,6 @@ namespace BackupInfoParse.Helper
             BuildWebsitesForContact(contact, cardTool, isVersion30);
             BuildDatesForContact(contact, cardTool);
 
-            DateTime birthday = cardTool.BirthDate;
             // MinValue is the parser's "no birthday" value; cards without BDAY leave Birthday at
             // its default of DateTime.Now.
             if (cardTool.BirthDate > DateTime.MinValue && cardTool.BirthDate < DateTime.MaxValue)
