@@ -45,18 +45,18 @@ namespace BackupInfoParse
                         int minuteTime = bkTime.Minute;
                         int secondTime = bkTime.Second;
 
-                        string filePathAdjust = yearTime.ToString()
+                        string folderName = yearTime.ToString()
                             + (monthTime >= 10 ? monthTime.ToString() : "0" + monthTime)
                             + (dayTime >= 10 ? dayTime.ToString() : "0" + dayTime)
                             + (hourTime >= 10 ? hourTime.ToString() : "0" + hourTime)
                             + (minuteTime >= 10 ? minuteTime.ToString() : "0" + minuteTime)
                             + (secondTime >= 10 ? secondTime.ToString() : "0" + secondTime) + "(" + phoneNumber + ")";
 
-                        string tmpDestDictoryPath = filePathAdjust + "_tmp";//工作目录为 time(phoneNumber)_tmp
+                        string tmpDestDictoryPath = folderName + "_tmp";//工作目录为 time(phoneNumber)_tmp
 
                         BaiduBackupInfoConverter.sourceDirectoryPath = filePath.Substring(0, filePath.LastIndexOf("\\"));
                         BaiduBackupInfoConverter.destDirectoryPath = V5BackupDictoryPath + tmpDestDictoryPath;
-                        string destDictoryPath = V5BackupDictoryPath + filePathAdjust;//最终目录为 time(phoneNumber)
+                        string destDictoryPath = V5BackupDictoryPath + folderName;//最终目录为 time(phoneNumber)
 
                         if (!Directory.Exists(destDirectoryPath))
                         {
@@ -4156,16 +4156,16 @@ namespace BackupInfoParse
 
                 #region picture.dat
 
-                string pthotoPath = Path.Combine(destDirectoryPath, "picture.dat");
+                string picturePath = Path.Combine(destDirectoryPath, "picture.dat");
 
                 //如果存在，直接删除之
-                if (File.Exists(pthotoPath))
+                if (File.Exists(picturePath))
                 {
-                    File.Delete(pthotoPath);
+                    File.Delete(picturePath);
                 }
 
                 UTF8Encoding photoUTF8 = new UTF8Encoding(false);
-                System.IO.File.AppendAllText(pthotoPath, xmlDoc.InnerXml, photoUTF8);
+                System.IO.File.AppendAllText(picturePath, xmlDoc.InnerXml, photoUTF8);
 
                 #endregion
             }
